@@ -55,7 +55,7 @@ namespace Mitator.OutlookClient.Common
 		/// <summary>
 		/// Get files with emails extensions from given list
 		/// </summary>
-		public static List<string> GetEmailsFromFiles(string[] fileArray)
+		public static List<string> GetEmailsFromFiles(this string[] fileArray)
 		{
 			var files = new List<string>();
 			foreach (var file in fileArray)

@@ -1,6 +1,7 @@
 namespace Mitator.OutlookClient.Common.Constants {
     public static class GeneralConstants {
         public const string RootParentRef = "/";
+        public const string TypeFile = "File";
         public const string TypeFolder = "Folder";
         public const string TypeLoadingItem = "LoadingItem";
         public const string TypeRoot = "Root";

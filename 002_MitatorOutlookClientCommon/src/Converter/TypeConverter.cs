@@ -36,7 +36,7 @@ namespace Mitator.OutlookClient.Common.Converter
             }
 
             object matchedEnum = null;
-            var enumValues = Enum.GetValues(enumType);
+            var enumValues = System.Enum.GetValues(enumType);
             // Numeric text is tried first, so "1" matches the member whose value is 1 even if
             // another member's name or EnumMember value is "1".
             matchedEnum = MatchEnumByInt(value, enumValues);
@@ -94,7 +94,7 @@ namespace Mitator.OutlookClient.Common.Converter
         /// </returns>
         private static object MatchEnumByName(Type enumType, string value, Array enumValues)
         {
-            var enumNames = Enum.GetNames(enumType);
+            var enumNames = System.Enum.GetNames(enumType);
             object matchedEnum = null;
 
             for (var i = 0; i < enumNames.Length; i++)

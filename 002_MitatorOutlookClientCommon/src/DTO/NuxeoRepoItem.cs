@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Mitator.OutlookClient.Common.Constants;
 
 namespace Mitator.OutlookClient.Common.DTO
 {
@@ -10,14 +11,14 @@ namespace Mitator.OutlookClient.Common.DTO
 
 		public bool HasAttachments => Properties != null && Properties.Attachments != null && Properties.Attachments.Any();
 
-		public bool IsFile => Type == Resources.NuxeoDocumentTypeFile || Properties!=null && Properties.FileContent!=null;
+		public bool IsFile => Type == GeneralConstants.TypeFile || Properties!=null && Properties.FileContent!=null;
 
 		public bool IsFolder
 		{
 			get
 			{
-				if (Type == Resources.NuxeoDocumentTypeFolder ||
-					Facets != null && Facets.Any() && Facets.Contains(Resources.NuxeoDocumentFacetFolderish) )
+				if (Type == GeneralConstants.TypeFolder ||
+					Facets != null && Facets.Any() && Facets.Contains(FacetConstants.Folderish) )
 				{
 					return true;
 				}
@@ -29,7 +30,7 @@ namespace Mitator.OutlookClient.Common.DTO
 		{
 			get
 			{
-				if (Facets != null && Facets.Any() && Facets.Contains(Resources.NuxeoDocumentFacetcollectionMember))
+				if (Facets != null && Facets.Any() && Facets.Contains(FacetConstants.NotCollectionMember))
 				{
 					return true;
 				}

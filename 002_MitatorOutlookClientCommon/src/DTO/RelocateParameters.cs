@@ -4,7 +4,7 @@ namespace Mitator.OutlookClient.Common.DTO
 {
 	public class RelocateParameters
 	{
-		public RelocateParameters(List<NuxeoRepoItem> nuxeoRepoItems)
+		public RelocateParameters(List<NuxeoRepoItem> nuxeoRepoItems = null)
 		{
 			Items = new List<NuxeoRepoItem>();
 			if (nuxeoRepoItems != null)

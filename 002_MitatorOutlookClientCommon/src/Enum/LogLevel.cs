@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace Mitator.OutlookClient.Common.Enum {
     /// <summary>
-    /// Members run from 0 to 3, Debug to Error, in rising severity.
+    /// Members run from 0 to 3, Debug to Error, in rising severity; None (debug off) comes last.
     /// </summary>
     public enum LogLevel {
         [Description("Debug")]
@@ -12,6 +12,8 @@ namespace Mitator.OutlookClient.Common.Enum {
         [Description("Warning")]
         Warning,
         [Description("Error")]
-        Error
+        Error,
+        [Description("None")]
+        None
     }
 }

@@ -14,6 +14,7 @@ namespace Mitator.OutlookClient.Common.Enum
 				case LogLevel.Warning:
 					return log4net.Core.Level.Warn;
 				case LogLevel.Error:
+				case LogLevel.None:
 					return log4net.Core.Level.Error;
 				case LogLevel.Debug:
 				default:

@@ -1,11 +1,13 @@
 using System;
 using System.ComponentModel;
-using static IServiceHandler_Ext.Const.Exception;
 
 namespace Mitator.OutlookClient.Common.Extensions
 {
     public static class EnumExtensions
     {
+        private const string EnumValueExpectedString = "The value must be an enum.";
+        private const string EnumValueExpectedEnum = "enumerationValue";
+
         /// <summary>
         /// Returns the DescriptionAttribute of a enum value
         /// </summary>

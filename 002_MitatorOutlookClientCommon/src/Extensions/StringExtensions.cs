@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Mitator.OutlookClient.Common.Enum;
 using Mitator.OutlookClient.Common.Exceptions;
+using Mitator.OutlookClient.Common.Localization;
 
 namespace Mitator.OutlookClient.Common.Extensions
 {

@@ -6,8 +6,7 @@ using Microsoft.Office.Core;
 using Mitator.OutlookClient.Common.Converter;
 using Mitator.OutlookClient.Common.Enum;
 using Mitator.OutlookClient.Common.Extensions;
-using Mitator.OutlookClient.Common.Logging;
-using static GPAO.CertificateHandler_Ext.Const.Config;
+using static Mitator.OutlookClient.Common.Constants.SettingsConstants;
 
 namespace Mitator.OutlookClient.Common.Settings
 {
@@ -147,23 +146,20 @@ namespace Mitator.OutlookClient.Common.Settings
         /// <returns>Standardeinstellungen für die Anzeige der Vorgaenge in der ListView zurück</returns>
         public ListViewSettings GetDefaultListViewSettings()
         {
-            // Positions run 0 to 10 in the listed order and every column starts visible and
-            // unsorted; widths are in pixels, e.g. Filename gets 300.
+            // Positions run 0 to 7 in the listed order and every column starts visible and
+            // unsorted; widths are in pixels, e.g. Title gets 300.
             return new ListViewSettings
             {
                 Settings =
                 {
-                    GetNewSetting(FilesListviewHeaderNames.State.GetDescription(), true, 0, System.Windows.Forms.SortOrder.None, 40),
-                    GetNewSetting(FilesListviewHeaderNames.Filename.GetDescription(), true, 1, System.Windows.Forms.SortOrder.None, 300),
-                    GetNewSetting(FilesListviewHeaderNames.Size.GetDescription(), true, 2, System.Windows.Forms.SortOrder.None, 120),
-                    GetNewSetting(FilesListviewHeaderNames.Role.GetDescription(), true, 3, System.Windows.Forms.SortOrder.None, 50),
-                    GetNewSetting(FilesListviewHeaderNames.Version.GetDescription(), true, 4, System.Windows.Forms.SortOrder.None, 100),
-                    GetNewSetting(FilesListviewHeaderNames.CreatedFrom.GetDescription(), true, 5, System.Windows.Forms.SortOrder.None, 120),
-                    GetNewSetting(FilesListviewHeaderNames.CreatedOn.GetDescription(), true, 6, System.Windows.Forms.SortOrder.None, 120),
-                    GetNewSetting(FilesListviewHeaderNames.Downloaded.GetDescription(), true, 7, System.Windows.Forms.SortOrder.None, 120),
-                    GetNewSetting(FilesListviewHeaderNames.ModifiedFrom.GetDescription(), true, 8, System.Windows.Forms.SortOrder.None, 120),
-                    GetNewSetting(FilesListviewHeaderNames.ModifiedOn.GetDescription(), true, 9, System.Windows.Forms.SortOrder.None, 120),
-                    GetNewSetting(FilesListviewHeaderNames.ValidFor.GetDescription(), true, 10, System.Windows.Forms.SortOrder.None, 120)
+                    GetNewSetting(FilesListviewHeaderNames.Icon.GetDescription(), true, 0, System.Windows.Forms.SortOrder.None, 40),
+                    GetNewSetting(FilesListviewHeaderNames.Title.GetDescription(), true, 1, System.Windows.Forms.SortOrder.None, 300),
+                    GetNewSetting(FilesListviewHeaderNames.State.GetDescription(), true, 2, System.Windows.Forms.SortOrder.None, 100),
+                    GetNewSetting(FilesListviewHeaderNames.Version.GetDescription(), true, 3, System.Windows.Forms.SortOrder.None, 80),
+                    GetNewSetting(FilesListviewHeaderNames.Creator.GetDescription(), true, 4, System.Windows.Forms.SortOrder.None, 120),
+                    GetNewSetting(FilesListviewHeaderNames.Created.GetDescription(), true, 5, System.Windows.Forms.SortOrder.None, 120),
+                    GetNewSetting(FilesListviewHeaderNames.LastContributor.GetDescription(), true, 6, System.Windows.Forms.SortOrder.None, 120),
+                    GetNewSetting(FilesListviewHeaderNames.Modified.GetDescription(), true, 7, System.Windows.Forms.SortOrder.None, 120)
                 }
             };
         }
@@ -383,9 +379,7 @@ namespace Mitator.OutlookClient.Common.Settings
             {
                 return;
             }
-            // Columns are selected by ListViewSetting directly under the block, while Save writes
-            // Column elements under ColumnsUsed; the two only meet if those constants resolve to
-            // matching paths.
+            // Columns are read from where Save writes them: Column elements under ColumnsUsed.
             XmlNodeList subNodeColumns = searchProfilesNode.SelectNodes(ListViewSetting);
             if (subNodeColumns == null || subNodeColumns.Count == 0)
             {

@@ -6,8 +6,7 @@ using System.Xml;
 using log4net;
 using Mitator.OutlookClient.Common.Converter;
 using Mitator.OutlookClient.Common.Enum;
-using Mitator.OutlookClient.Common.Logging;
-using static GPAO.CertificateHandler_Ext.Const.Config;
+using static Mitator.OutlookClient.Common.Constants.SettingsConstants;
 
 namespace Mitator.OutlookClient.Common.Settings
 {
@@ -38,7 +37,7 @@ namespace Mitator.OutlookClient.Common.Settings
         {
             get
             {
-                return GPAO.CertificateHandler_Ext.Const.Config.SettingsFileName;
+                return Constants.SettingsConstants.SettingsFileName;
             }
         }
 

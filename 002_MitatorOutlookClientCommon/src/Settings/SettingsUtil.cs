@@ -3,8 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Mitator.OutlookClient.Common.Enum;
-using Mitator.OutlookClient.Common.Logging;
-using static GPAO.CertificateHandler_Ext.Const.Config;
+using static Mitator.OutlookClient.Common.Constants.SettingsConstants;
 
 namespace Mitator.OutlookClient.Common.Settings
 {
@@ -17,7 +16,7 @@ namespace Mitator.OutlookClient.Common.Settings
                 // Written at Error level, probably so it shows at the default log level.
                 Logger.Write(LogLevel.Error, string.Format(MigrationOfSettingsFromVersionStarted, Assembly.GetExecutingAssembly().GetName().Version.ToString()));
                 var userSettingsPath = SettingsBase.GetUserSettingsPath();
-                var settingsPath = GetSettingsPath(Assembly.GetExecutingAssembly().GetName().Version, userSettingsPath);
+                var settingsPath = GetSettingsPath(new Version(Assembly.GetExecutingAssembly().GetName().Version.ToString(3)), userSettingsPath);
                 if (settingsPath == null)
                 {
                     Logger.Write(LogLevel.Error, MigrationOfSettingsAborted);

@@ -94,7 +94,7 @@ namespace Mitator.OutlookClient.Integration
                     var fileName = Path.GetFileName(file);
                     var statusMessage = string.Format(formatString, file);
                     progress?.Report(statusMessage);
-                    this.uploadBroker.UploadFile(file, fileName, batchId, i);
+                    this.uploadBroker.UploadFile(file, HttpUtility.UrlEncode(fileName, Encoding.UTF8), batchId, i);
                     var newAttachment = new NuxeoRepoItem.CreateAttachment
                                             {
                                                 Uploadbatch = batchId,
@@ -522,8 +522,7 @@ namespace Mitator.OutlookClient.Integration
         {
             var batchId = this.uploadBroker.CreateBatchId();
 
-            // The name is URL-encoded as UTF-8 before upload, unlike AddAttachments, which passes
-            // the plain file name.
+            // The name is URL-encoded as UTF-8 before upload, as in AddAttachments.
             var encodedFileName = HttpUtility.UrlEncode(Path.GetFileName(file), Encoding.UTF8);
             // A single-file batch, so the file id is 0. UpdateFileContentDocument below must
             // reference the same 0.
@@ -677,7 +676,7 @@ namespace Mitator.OutlookClient.Integration
                 if (!item.IsFile)
                 {
                     Logger.Write(
-                        LogLevel.Information,
+                        LogLevel.Info,
                         string.Format(
                             TextResources.StringTable.GetCachedString22(),
                             item.Title));
@@ -773,13 +772,13 @@ namespace Mitator.OutlookClient.Integration
             if (exception is ConnectionException)
             {
                 Logger.Write(
-                    LogLevel.Information,
+                    LogLevel.Info,
                     string.Format(errorTemplate, name, exception.Message));
             }
             else if (exception is HttpStatusException)
             {
                 Logger.Write(
-                    LogLevel.Information,
+                    LogLevel.Info,
                     string.Format(errorTemplate, name, exception.Message));
             }
             else if (exception is AggregateException aggregateException)
@@ -794,7 +793,7 @@ namespace Mitator.OutlookClient.Integration
                     }
 
                     Logger.Write(
-                        LogLevel.Information,
+                        LogLevel.Info,
                         string.Format(errorTemplate, name, innerException.Message));
                 }
             }

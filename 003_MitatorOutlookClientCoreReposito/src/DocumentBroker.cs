@@ -175,11 +175,11 @@ namespace Mitator.OutlookClient.Core.Repository
                 request.AddQueryParameter(Resource.QP_QUICKFILTERS, filterString);
             }
 
-            // Without paging parameters the page index and size are left out, and the server
+            // Without paging parameters the page offset and size are left out, and the server
             // applies its defaults.
             if (pagingParameters != null)
             {
-                request.AddQueryParameter(Resource.QP_SEARCH_PAGE_INDEX, pagingParameters.CurrentPageOffset.ToString());
+                request.AddQueryParameter(Resource.QP_SEARCH_PAGE_OFFSET, pagingParameters.CurrentPageOffset.ToString());
                 request.AddQueryParameter(Resource.QP_SEARCH_PAGE_SIZE, pagingParameters.PageSize.ToString());
             }
 
@@ -250,10 +250,10 @@ namespace Mitator.OutlookClient.Core.Repository
             // the whole result is sent as a single query parameter.
             var serviceStr = string.Format(Resource.TEMPLATE_MESSAGE_RETRIEVAL_SERVICES, msgIdsPart, fetchMetadataPart);
             var request = new RestSharp.RestRequest(Resource.FETCH_MAIL_URL, Method.GET);
-            request.AddHeader(Resource.PROPERTIES, Resource.CONTENT_TYPE_ATOTOM_SERVICE);
+            request.AddHeader(Resource.PROPERTIES, Resource.CST_PROPERTIES);
             if (pagingParameters != null)
             {
-                request.AddQueryParameter(Resource.QP_PAGE_INDEX, pagingParameters.CurrentPageOffset.ToString());
+                request.AddQueryParameter(Resource.QP_PAGE_OFFSET, pagingParameters.CurrentPageOffset.ToString());
                 request.AddQueryParameter(Resource.QP_PAGE_SIZE, pagingParameters.PageSize.ToString());
             }
 

@@ -55,5 +55,59 @@ namespace Mitator.OutlookClient.Core.Properties {
                 return ResourceManager.GetString("Connector_Username_or_Password_not_set", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bad request: the server refused the credentials..
+        /// </summary>
+        public static string Authentication_Bad_Request {
+            get {
+                return ResourceManager.GetString("Authentication_Bad_Request", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unauthorized: the credentials are not valid..
+        /// </summary>
+        public static string Authentication_Unauthorized {
+            get {
+                return ResourceManager.GetString("Authentication_Unauthorized", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not connected to the service..
+        /// </summary>
+        public static string Connector_Not_Connected_to_Service {
+            get {
+                return ResourceManager.GetString("Connector_Not_Connected_to_Service", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to - wrong user name or password..
+        /// </summary>
+        public static string Connector_WrongCredentials {
+            get {
+                return ResourceManager.GetString("Connector_WrongCredentials", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The host could not be reached, or no host is set..
+        /// </summary>
+        public static string Exception_Host_Emtpy {
+            get {
+                return ResourceManager.GetString("Exception_Host_Emtpy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The server answered with HTTP status {0}..
+        /// </summary>
+        public static string Exception_Http_Status {
+            get {
+                return ResourceManager.GetString("Exception_Http_Status", resourceCulture);
+            }
+        }
     }
 }

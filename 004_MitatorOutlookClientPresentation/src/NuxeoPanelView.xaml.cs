@@ -265,12 +265,12 @@ namespace Mitator.OutlookClient.Presentation
             var difference = m_start - mousePos;
             var isThumb = e.OriginalSource as FrameworkElement is Thumb;
 
-            // Both axes must pass their system threshold, so a purely horizontal move of 20 px
-            // with no vertical change never starts a drag. Moves that start on a Thumb, such as a
-            // column header gripper, are ignored, as are moves while the context menu is open.
+            // A drag starts once either axis passes its system threshold. Moves that start on a
+            // Thumb, such as a column header gripper, are ignored, as are moves while the context
+            // menu is open.
             if (e.LeftButton == MouseButtonState.Pressed &&
-                Math.Abs(difference.X) > SystemParameters.MinimumHorizontalDragDistance &&
-                Math.Abs(difference.Y) > SystemParameters.MinimumVerticalDragDistance &&
+                (Math.Abs(difference.X) > SystemParameters.MinimumHorizontalDragDistance ||
+                 Math.Abs(difference.Y) > SystemParameters.MinimumVerticalDragDistance) &&
                 !isThumb &&
                 !listViewContextMenu.IsOpen)
             {
@@ -302,8 +302,8 @@ namespace Mitator.OutlookClient.Presentation
 
         private void ListView_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            // Continues only when the right button reads as pressed at mouse-up.
-            if (e.RightButton == MouseButtonState.Released)
+            // Only the left button's release narrows the selection.
+            if (e.ChangedButton != MouseButton.Left)
                 return;
 
             var viewModel = DataContext as NuxeoPanelViewModel;
@@ -437,7 +437,7 @@ namespace Mitator.OutlookClient.Presentation
             if (headerColumn != null && headerColumn.HeaderName != R.HeaderType &&
                 headerColumn.HeaderName != R.HeaderShareLinkAlias && headerColumn.HeaderName != R.HeaderIcon)
             {
-                Logger.Write(LogLevel.Default, $"Sorting outlook list by {headerColumn.HeaderName}");
+                Logger.Write(LogLevel.Debug, $"Sorting outlook list by {headerColumn.HeaderName}");
                 if (headerColumn.SortOrder == System.Windows.Forms.SortOrder.None)
                     headerColumn.SortOrder = System.Windows.Forms.SortOrder.Ascending;
                 else if (headerColumn.SortOrder == System.Windows.Forms.SortOrder.Ascending)

@@ -79,14 +79,14 @@ namespace Mitator.OutlookClient.Presentation
 
             // Register for Messenger actions
             Action actionOnSettingsUpdated = ConnectionReload;
-            // OnLoggedIn passes the user item as its first parameter. It is kept for the Nuxeo
-            // Drive menu checks.
+            // UserReloadWithParameters passes the user item as its first parameter. It is kept
+            // for the Nuxeo Drive menu checks.
             Action<object[]> actionOnLogin = AssignUser;
             Action actionOnLoginSuccess = LoadContentAfterConnecting;
 
-            Messenger.Instance.Register(Signal.OnSettingsUpdated, this, actionOnSettingsUpdated);
-            Messenger.Instance.Register(Signal.OnLoggedIn, this, actionOnLogin);
-            Messenger.Instance.Register(Signal.OnLoginSuccess, this, actionOnLoginSuccess);
+            Messenger.Instance.Register(Signal.SettingsReloadWithoutParameters, this, actionOnSettingsUpdated);
+            Messenger.Instance.Register(Signal.UserReloadWithParameters, this, actionOnLogin);
+            Messenger.Instance.Register(Signal.ReloadContentWithoutParameters, this, actionOnLoginSuccess);
         }
 
         /// <summary>
@@ -443,7 +443,7 @@ namespace Mitator.OutlookClient.Presentation
 
         public void Initialize()
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_Initializing);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_Initializing);
 
             #region UI Commmands anlegen
 
@@ -626,7 +626,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_DownloadingChildren, nuxeoRepoItem.Title));
+            Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_DownloadingChildren, nuxeoRepoItem.Title));
 
             try
             {
@@ -759,7 +759,7 @@ namespace Mitator.OutlookClient.Presentation
 
         internal void LoadContentAfterConnecting()
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_LoadContentAfterConnectingMethod);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_LoadContentAfterConnectingMethod);
 
             if (!CheckConnectionAndDisplayInfo())
             {
@@ -831,11 +831,11 @@ namespace Mitator.OutlookClient.Presentation
                     return;
                 }
 
-                Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_DragSourceValid, SelectedItems.Count));
+                Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_DragSourceValid, SelectedItems.Count));
 
                 // Only Alt on its own counts. Alt combined with another key gives false.
                 bool isAltSet = keyboardModifier == ModifierKeys.Alt;
-                Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_KeyboardModifier, isAltSet.ToString()));
+                Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_KeyboardModifier, isAltSet.ToString()));
 
                 DragRepoObject selectedItemBuffer = new DragRepoObject(
                     ListViewUtil.GetValidItemsForOperation(selectedItems, m_currentContext),
@@ -999,7 +999,7 @@ namespace Mitator.OutlookClient.Presentation
         {
             if (ConnectorIntegrator.Instance == null || ConnectorIntegrator.Instance.Connection == null || !ConnectorIntegrator.Instance.Connection.IsConnected)
             {
-                Logger.Write(LogLevel.Verbose, NuxeoPanelViewRes.Notification_NotConnected);
+                Logger.Write(LogLevel.Debug, NuxeoPanelViewRes.Notification_NotConnected);
 
                 ShowNotification(NuxeoPanelViewRes.Notification_NotConnected, LogLevel.Info);
 
@@ -1016,7 +1016,7 @@ namespace Mitator.OutlookClient.Presentation
 
         private void ConnectionReload()
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPaneViewlModel_Notification_SettingsUpdated);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPaneViewlModel_Notification_SettingsUpdated);
 
             try
             {
@@ -1024,10 +1024,10 @@ namespace Mitator.OutlookClient.Presentation
 
                 // If the credentials or the OAuth2 client id are missing, the settings dialog
                 // opens instead of connecting.
-                if ((ConnectionSettingsModel.Instance.ConnectionType == ConnectionType.Credentials &&
+                if ((ConnectionSettingsModel.Instance.ConnectionType == ConnectionType.Basic &&
                      (string.IsNullOrEmpty(ConnectionSettings.Instance.Username) ||
                       string.IsNullOrEmpty(ConnectionSettings.Instance.PasswordObfuscated))) ||
-                    (ConnectionSettingsModel.Instance.ConnectionType == ConnectionType.OAuth2 &&
+                    (ConnectionSettingsModel.Instance.ConnectionType == ConnectionType.OAuth &&
                      string.IsNullOrEmpty(ConnectionSettings.Instance.OAuthClientId)))
                 {
                     OnSettings(null);
@@ -1039,7 +1039,7 @@ namespace Mitator.OutlookClient.Presentation
 
                 // The licence is read on the UI thread. Without a valid licence the view stays
                 // disabled and only a notice is shown.
-                if (ThisAddinPresentation.Dispatcher.Invoke(() => LicenseManager.Instance.GetLicenseState()) == LicenseStatus.Valid)
+                if (ThisAddinPresentation.Dispatcher.Invoke(() => Manager.License.LicenseManager.Instance.GetLicenseState()) == LicenseStatus.Valid)
                 {
                     // Ansicht wieder freigeben
                     EnableView();
@@ -1071,7 +1071,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_CreateNewVersionWithDialog);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_CreateNewVersionWithDialog);
 
             // Only the first item is versioned, with its current major and minor numbers as the
             // starting point.
@@ -1118,7 +1118,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_TriggerDownloadFile);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_TriggerDownloadFile);
 
             string targetFolder = string.Empty;
 
@@ -1248,7 +1248,7 @@ namespace Mitator.OutlookClient.Presentation
 
         private async void DropBufferToFolder(IDataObject buffer, NuxeoRepoItem dropTarget, Action onSuccess)
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_DropBufferToFolder);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_DropBufferToFolder);
 
             // The checks run in order of priority. Outlook attachments come first, then items
             // dragged inside the panel, then files from the file system, then whole mails selected
@@ -1264,7 +1264,7 @@ namespace Mitator.OutlookClient.Presentation
             }
             else if (buffer.GetDataPresent(DataFormats.FileDrop))
             {
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_DataFormatFileDrop);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_DataFormatFileDrop);
 
                 // Nothing is uploaded if even one dropped path is a folder.
                 if (!(buffer.GetData(DataFormats.FileDrop) is string[] filePathArr) || !filePathArr.Any() || FileUtil.GetFoldersFromFileArray(filePathArr).Any())
@@ -1276,7 +1276,7 @@ namespace Mitator.OutlookClient.Presentation
             }
             else if (buffer.GetDataPresent(Strings.DATAFORMAT_MAIL_FILTERABLE_FILE))
             {
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_DataFormatMail);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_DataFormatMail);
 
                 await HandleMailUpload(dropTarget, onSuccess);
             }
@@ -1320,7 +1320,7 @@ namespace Mitator.OutlookClient.Presentation
         /// </summary>
         private async Task HandleCopyAndMove(IDataObject buffer, NuxeoRepoItem dropTarget)
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_DataFormatDragRepoObject);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_DataFormatDragRepoObject);
 
             try
             {
@@ -1333,13 +1333,13 @@ namespace Mitator.OutlookClient.Presentation
 
                     if (!RelocateUtil.CanRelocateToTarget(relocParams.Items, IsSearchModeActive || IsFavoritesModeActive, dropTarget, relocParams.KeepSource))
                     {
-                        Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_CannotRelocateToTarget);
+                        Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_CannotRelocateToTarget);
                         return;
                     }
 
-                    Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_ActionCopyOrMove, relocParams.KeepSource ? Strings.COPY : Strings.MOVE));
+                    Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_ActionCopyOrMove, relocParams.KeepSource ? Strings.COPY : Strings.MOVE));
 
-                    Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_ItemsInBuffer, relocParams.Items.Count));
+                    Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_ItemsInBuffer, relocParams.Items.Count));
                     List<NuxeoRepoItem> relocatedItems = await Task.Run(() =>
                         {
                             return m_documentIntegrator.RelocateItems(relocParams, dropTarget);
@@ -1412,9 +1412,9 @@ namespace Mitator.OutlookClient.Presentation
                 // Only OAuth2 connections drop the stored access and refresh tokens and reconnect.
                 // For credentials this branch does nothing, and the empty message below is still
                 // passed to ShowNotification.
-                if (ConnectionSettingsModel.Instance.ConnectionType.Equals(ConnectionType.OAuth2))
+                if (ConnectionSettingsModel.Instance.ConnectionType.Equals(ConnectionType.OAuth))
                 {
-                    Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_FlushInvalidTokens);
+                    Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_FlushInvalidTokens);
                     ConnectionSettingsModel.Instance.AccessToken = null;
                     ConnectionSettingsModel.Instance.RefreshToken = null;
                     ConnectionSettingsModel.Instance.SaveAndReloadSettings();
@@ -1539,7 +1539,7 @@ namespace Mitator.OutlookClient.Presentation
                 // Temporäre MSG Files entfernen
                 foreach (string mailFile in msgFiles)
                 {
-                    Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_DeleteFile, mailFile));
+                    Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_DeleteFile, mailFile));
                     FileUtil.SafeDeleteFile(mailFile);
                 }
             }
@@ -1630,7 +1630,7 @@ namespace Mitator.OutlookClient.Presentation
 
         private async Task<bool> ReplaceFileAsync(IDataObject buffer, NuxeoRepoItem dropTarget)
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_ReplaceFileAsync);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_ReplaceFileAsync);
 
             if (IsLoadInProgress)
             {
@@ -1669,7 +1669,7 @@ namespace Mitator.OutlookClient.Presentation
             try
             {
                 IsLoadInProgress = true;
-                Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_DropOn_ReplaceFile, dropTarget.Title, fileName));
+                Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_DropOn_ReplaceFile, dropTarget.Title, fileName));
                 await Task.Run(() => m_documentIntegrator.ReplaceFile(dropTarget, fileName));
                 await Task.Run(() => Thread.Sleep(1000));
                 IsLoadInProgress = false;
@@ -1722,7 +1722,7 @@ namespace Mitator.OutlookClient.Presentation
                 var progress = new Progress<string>(
                    file =>
                    {
-                       LoadProgress = string.Format(NuxeoPanelViewRes.TextUploading, file) + Strings.VERBOSEEXCEPTION_PREFIX;
+                       LoadProgress = string.Format(NuxeoPanelViewRes.TextUploading, file) + Strings.PARENTFOLDER;
                    });
 
                 List<string> notUploadedItems;
@@ -1797,7 +1797,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_AddAttachment, SelectedItems[0].Title));
+            Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_AddAttachment, SelectedItems[0].Title));
 
             try
             {
@@ -1838,7 +1838,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_AddToFavorites, SelectedItems[0].Title, SelectedItems[0].Uid));
+            Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_AddToFavorites, SelectedItems[0].Title, SelectedItems[0].Uid));
 
             try
             {
@@ -1873,7 +1873,7 @@ namespace Mitator.OutlookClient.Presentation
 
         private void OnCancelLoad(object obj)
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_CancelLoadTriggered);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_CancelLoadTriggered);
 
             if (!IsLoadInProgress)
             {
@@ -1886,8 +1886,8 @@ namespace Mitator.OutlookClient.Presentation
             }
             catch (TaskCanceledException ex)
             {
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_CancelTask);
-                Logger.Write(LogLevel.Verbose, ex.Message);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_CancelTask);
+                Logger.Write(LogLevel.Debug, ex.Message);
             }
         }
 
@@ -1895,11 +1895,11 @@ namespace Mitator.OutlookClient.Presentation
         {
             if (!MenuVisibilityManager.ShowCopy(() => ListViewUtil.GetValidItemsForOperation(SelectedItems, m_currentContext)))
             {
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_CopyCommandNotSuitable);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_CopyCommandNotSuitable);
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_TriggerCopy);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_TriggerCopy);
 
             List<NuxeoRepoItem> items = ListViewUtil.GetValidItemsForOperation(SelectedItems, m_currentContext);
             m_relocateParameters.Reset();
@@ -1914,7 +1914,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_TriggerCreateFolder);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_TriggerCreateFolder);
 
             NameInputViewModel nameInputViewModel = new NameInputViewModel();
             bool? dialogResult = nameInputViewModel.ShowDialog<NameInputView>(NameInputViewRes.WindowTitle);
@@ -1951,11 +1951,11 @@ namespace Mitator.OutlookClient.Presentation
         {
             if (!MenuVisibilityManager.ShowCut(() => ListViewUtil.GetValidItemsForOperation(SelectedItems, m_currentContext)))
             {
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_CutCommandNotSuitable);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_CutCommandNotSuitable);
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_TriggerCut);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_TriggerCut);
 
             List<NuxeoRepoItem> items = ListViewUtil.GetValidItemsForOperation(SelectedItems, m_currentContext);
             m_relocateParameters.Reset();
@@ -1965,7 +1965,7 @@ namespace Mitator.OutlookClient.Presentation
 
         private async void OnDeleteCommand(object obj)
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_TriggerDelete);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_TriggerDelete);
 
             if (!MenuVisibilityManager.ShowDelete(() => ListViewUtil.GetValidItemsForOperation(SelectedItems, m_currentContext)))
             {
@@ -1976,7 +1976,7 @@ namespace Mitator.OutlookClient.Presentation
 
             if (!itemsToDelete.Any())
             {
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_NoContentInCurrentContext);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_NoContentInCurrentContext);
                 return;
             }
 
@@ -2041,7 +2041,7 @@ namespace Mitator.OutlookClient.Presentation
             {
                 NuxeoRepoItem repoItem = m_documentIntegrator.GetItemForUid(SelectedItems[0].Uid);
 
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_EditDocument);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_EditDocument);
 
                 string descriptionText = string.Empty;
                 if (repoItem.Properties != null)
@@ -2156,7 +2156,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_OpenInBrowser);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_OpenInBrowser);
 
             NuxeoRepoItem targetContext = null;
 
@@ -2181,7 +2181,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_OpenInNuxeoDrive, SelectedItems[0].Properties.FileContent.Name, SelectedItems[0].Uid));
+            Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_OpenInNuxeoDrive, SelectedItems[0].Properties.FileContent.Name, SelectedItems[0].Uid));
 
             m_documentIntegrator.OpenInNuxeoDrive(SelectedItems[0], m_currentUser.Uid);
         }
@@ -2193,7 +2193,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_OpenWithWopi, SelectedItems[0].Properties.FileContent.Name, SelectedItems[0].Uid));
+            Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_OpenWithWopi, SelectedItems[0].Properties.FileContent.Name, SelectedItems[0].Uid));
 
             m_documentIntegrator.OpenWithWopi(SelectedItems[0]);
         }
@@ -2202,11 +2202,11 @@ namespace Mitator.OutlookClient.Presentation
         {
             if (m_relocateParameters == null || !m_relocateParameters.Items.Any() || !MenuVisibilityManager.ShowPaste(m_relocateParameters, SelectedItems, m_currentContext, IsSearchModeActive || IsFavoritesModeActive))
             {
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_PasteCommandNotSuitable);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_PasteCommandNotSuitable);
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_TriggerPaste);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_TriggerPaste);
 
             try
             {
@@ -2269,7 +2269,7 @@ namespace Mitator.OutlookClient.Presentation
 
         private void OnRefresh(object obj)
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_TriggerRefresh);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_TriggerRefresh);
 
             if (!CheckConnectionAndDisplayInfo())
             {
@@ -2286,7 +2286,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_RemoveFromFavorites, SelectedItems[0].Title, SelectedItems[0].Uid));
+            Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_RemoveFromFavorites, SelectedItems[0].Title, SelectedItems[0].Uid));
 
             try
             {
@@ -2310,7 +2310,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_ReplaceCommand);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_ReplaceCommand);
 
             // Show File Dialog to get target file to upload
             string selectedFile;
@@ -2360,7 +2360,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_TriggerSendAsAttachment);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_TriggerSendAsAttachment);
 
             var progress = new Progress<string>(
                     file =>
@@ -2399,7 +2399,7 @@ namespace Mitator.OutlookClient.Presentation
 
                     ShowNotification(notification, LogLevel.Warning);
 
-                    Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_ItemsDownloadFailed, sb.ToString()));
+                    Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_ItemsDownloadFailed, sb.ToString()));
                 }
 
                 // Create Outlook Message With Attachments, the downloaded files are using
@@ -2429,7 +2429,7 @@ namespace Mitator.OutlookClient.Presentation
 
         private void OnSettings(object obj)
         {
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_SettingsTrigger);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_SettingsTrigger);
 
             // open dialog
             SettingsViewModel settingsViewModel = new SettingsViewModel();
@@ -2487,7 +2487,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, string.Format(Strings.NuxeoPanelViewModel_Verbose_ShowMetadata, SelectedItems[0].Title, SelectedItems[0].Uid));
+            Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_ShowMetadata, SelectedItems[0].Title, SelectedItems[0].Uid));
 
             try
             {
@@ -2512,7 +2512,7 @@ namespace Mitator.OutlookClient.Presentation
 
             try
             {
-                Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_ShowVersions);
+                Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_ShowVersions);
 
                 ShowVersionsViewModel viewModelData =
                     new ShowVersionsViewModel((await Task.Run(() => m_documentIntegrator.FetchDocumentVersions(SelectedItems[0].Uid))).Children, SelectedItems[0].Title, (items) => DownloadFile(items));
@@ -2532,7 +2532,7 @@ namespace Mitator.OutlookClient.Presentation
                 return;
             }
 
-            Logger.Write(LogLevel.Verbose, Strings.NuxeoPanelViewModel_Verbose_UploadFileCommand);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Verbose_UploadFileCommand);
 
             using (WinForms.OpenFileDialog openFileDialogSelectFile = new WinForms.OpenFileDialog())
             {

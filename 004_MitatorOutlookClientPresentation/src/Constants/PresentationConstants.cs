@@ -7,6 +7,7 @@ namespace Mitator.OutlookClient.Presentation.Constants
 		/// </summary>
 		public const string FileBack = "...";
 
+		public const string ColumnIcon = "Icon";
 		public const string ColumnType = "Type";
 		public const string ColumnState = "State";
 		public const string ColumnVersion = "Version";

@@ -190,7 +190,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
             if (columnDef.HeaderName == "Icon")
             {
                 // Loader placeholder rows show only the loading animation in the icon column.
-                if (repoItem.Type == "loader")
+                if (repoItem.Type == Strings.PAGE)
                 {
                     this.imgLoadingAnimation.Visibility = Visibility.Visible;
                     this.imgIcon.Visibility = Visibility.Collapsed;
@@ -243,9 +243,11 @@ namespace Mitator.OutlookClient.Presentation.Controls
 
         private void SetCellText(ListViewColumnSetting columnDef, NuxeoRepoItem repoItem)
         {
-            // Rows with no subject, attachment rows and loader rows show only their Title, in the
-            // Title column, and empty text everywhere else.
-            if (repoItem.Title == "(no subject)" || repoItem.IsAttachment || repoItem.Type == "loader")
+            // Rows with no subject, attachment rows, loader rows and the parent folder row (which
+            // has no Properties) show only their Title, in the Title column, and empty text
+            // everywhere else.
+            if (repoItem.Title == "(no subject)" || repoItem.IsAttachment || repoItem.Type == Strings.PAGE ||
+                repoItem.Title == ShortCutUtil.ShortCutTitle)
             {
                 if (columnDef.HeaderName == "Title")
                 {

@@ -42,9 +42,9 @@ namespace Mitator.OutlookClient.Presentation.Controls
 
             this.textBlockNotificationText.Text = args.NotificationText;
 
-            // Critical shows the error icon, Warn the warning icon, and Info and Trace the
+            // Error shows the error icon, Warning the warning icon, and Info and Debug the
             // information icon. Any other level keeps whatever icon was set before.
-            if (args.NotificationLevel == LogLevel.Critical)
+            if (args.NotificationLevel == LogLevel.Error)
             {
                 this.imgErrorLevel.Source = Imaging.CreateBitmapSourceFromHIcon(SystemIcons.Error.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             }
@@ -52,11 +52,11 @@ namespace Mitator.OutlookClient.Presentation.Controls
             {
                 this.imgErrorLevel.Source = Imaging.CreateBitmapSourceFromHIcon(SystemIcons.Information.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             }
-            else if (args.NotificationLevel == LogLevel.Warn)
+            else if (args.NotificationLevel == LogLevel.Warning)
             {
                 this.imgErrorLevel.Source = Imaging.CreateBitmapSourceFromHIcon(SystemIcons.Warning.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             }
-            else if (args.NotificationLevel == LogLevel.Trace)
+            else if (args.NotificationLevel == LogLevel.Debug)
             {
                 this.imgErrorLevel.Source = Imaging.CreateBitmapSourceFromHIcon(SystemIcons.Information.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             }

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 
 using Mitator.OutlookClient.Common.Extensions;
-using Mitator.OutlookClient.Common.Security;
 using Mitator.OutlookClient.Presentation.Properties;
 
 namespace Mitator.OutlookClient.Presentation.Dialogs

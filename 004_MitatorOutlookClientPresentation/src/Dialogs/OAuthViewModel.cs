@@ -1,7 +1,6 @@
 using System.Web;
 using System.Text;
 
-using Mitator.OutlookClient.Common.DTO.Config;
 
 namespace Mitator.OutlookClient.Presentation.Dialogs
 {
@@ -25,7 +24,7 @@ namespace Mitator.OutlookClient.Presentation.Dialogs
 
         public string OAuth2Url
         {
-            get { return "/OAUTH2_AUTHORIZE_PATH"; }
+            get { return "/oauth2/authorize"; }
         }
 
         public string AuthorizationCode { get; internal set; }

@@ -46,9 +46,9 @@ namespace Mitator.OutlookClient.Presentation.Helper
                 return Application.Current.TryFindResource(ResourceIDs.DefaultSmallIcon) as PathGeometry;
             }
 
-            // Example: "Report.PDF" gives "pdf"; a name with no extension gives an empty string,
-            // which lands on the default icon unless an array lists it.
-            string fileExt = Path.GetExtension(nuxeoRepoItem.Properties.FileContent.Name).ToLowerInvariant().Trim('.');
+            // Example: "Report.PDF" gives ".pdf", with the dot the extension arrays hold; a name
+            // with no extension gives an empty string, which lands on the default icon.
+            string fileExt = Path.GetExtension(nuxeoRepoItem.Properties.FileContent.Name).ToLowerInvariant();
 
             // The first matching array wins, so an extension listed in several arrays takes the
             // earlier icon.
@@ -126,7 +126,7 @@ namespace Mitator.OutlookClient.Presentation.Helper
             return target;
         }
 
-        internal static List<NuxeoRepoItem> GetValidItemsForOperation(List<NuxeoRepoItem> selectedItems, NuxeoRepoItem currentContext, bool removeFolders)
+        internal static List<NuxeoRepoItem> GetValidItemsForOperation(List<NuxeoRepoItem> selectedItems, NuxeoRepoItem currentContext, bool removeFolders = false)
         {
             // Works on a copy, so the caller's selection list is not changed.
             List<NuxeoRepoItem> itemsForOperation = new List<NuxeoRepoItem>(selectedItems);

@@ -47,10 +47,10 @@ namespace Mitator.OutlookClient.Presentation.Helper
             if (items != null && items.Any() && IsValidTypeForTarget(target, items))
             {
                 // First check if target is valid
-                if (target != null && target.IsFolder && (HasPermission(target, Permission.Write) || HasPermission(target, Permission.Everything)))        // User can only paste into a folder
+                if (target != null && target.IsFolder && (HasPermission(target, Permission.Write) || HasPermission(target, Permission.ReadWrite)))        // User can only paste into a folder
                 {
                     // Additional check if the folder is no attachment folder and that we are not in search or favorites mode
-                    if (target.Facets != null && !target.Facets.Contains("Folderish") && !isSearchOrFavoritesMode)
+                    if (!target.IsAttachment && !isSearchOrFavoritesMode)
                     {
                         // Check if the source and target are not the same item
                         if (!items.Any(x => string.Equals(x.Uid, target.Uid)))

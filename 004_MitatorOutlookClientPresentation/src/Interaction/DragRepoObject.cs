@@ -38,7 +38,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
         {
             if (nuxeoRepoItems == null || !nuxeoRepoItems.Any())
             {
-                Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.Error_DragObject);
+                Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.Error_DragObject);
                 return;
             }
             AllDroppedItems = nuxeoRepoItems;
@@ -108,7 +108,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
         /// <returns></returns>
         public override object GetData(string format, bool autoConvert)
         {
-            Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, string.Format(Strings.GetData, format));
+            Common.Logger.Write(Common.Enum.LogLevel.Info, string.Format(Strings.GetData, format));
 
             // Returns all files which was dropped
             object returnData = base.GetData(format, autoConvert);

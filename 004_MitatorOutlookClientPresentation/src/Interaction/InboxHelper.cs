@@ -233,7 +233,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
 
                     if (inboxItem == null)
                     {
-                        Logger.Write(LogLevel.Warn, $"Unable to determine active inbox item for transferring mail attachment");
+                        Logger.Write(LogLevel.Warning, $"Unable to determine active inbox item for transferring mail attachment");
                     }
                     else
                     {

@@ -46,8 +46,8 @@ namespace Mitator.OutlookClient.Presentation.Manager
             System.Action<object[]> saveTokens = SaveTokens;
             System.Action resetOAuthConnection = ResetOAuthConnection;
 
-            Messenger.Instance.Register(Signal.SaveTokens, this, saveTokens);
-            Messenger.Instance.Register(Signal.ResetOAuthConnection, this, resetOAuthConnection);
+            Messenger.Instance.Register(Signal.OAuthTokensRefreshedWithParameters, this, saveTokens);
+            Messenger.Instance.Register(Signal.ResetOAuthConnectionWithoutParameters, this, resetOAuthConnection);
         }
 
         // properties
@@ -93,7 +93,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
             var currentUser = DocumentIntegrator.Instance.FetchCurrentUser();
 
             // Trigger Signal, Tenant Fetched
-            Messenger.Instance.Send(Signal.TenantFetched, null, new object[] { currentUser });
+            Messenger.Instance.Send(Signal.UserReloadWithParameters, null, new object[] { currentUser });
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
         /// <param name="securePassword">Nuxeo password used when logging in</param>
         public string ConnectBasic(string hostname, string username, SecureString securePassword)
         {
-            Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.Logger_Nuxeo_Trying_Connection_basic);
+            Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.Logger_Nuxeo_Trying_Connection_basic);
             // prepare and execute connection
             GetBasicConnectionRequest connectionRequest = new GetBasicConnectionRequest
             {
@@ -127,13 +127,13 @@ namespace Mitator.OutlookClient.Presentation.Manager
             if (connection != null && !connection.HasErrors)
             {
                 m_currentConnection = connection;
-                Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, string.Format(Strings.Logger_Nuxeo_Connection_Status_Success_Message, connection.Username));
+                Common.Logger.Write(Common.Enum.LogLevel.Info, string.Format(Strings.Logger_Nuxeo_Connection_Status_Success_Message, connection.Username));
                 return string.Format(SettingsViewRes.Connection_Status_Basic, connection.Username);
             }
 
             if (connection != null && !string.IsNullOrEmpty(connection.ErrorMessage))
             {
-                Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, string.Format(Strings.Logger_Nuxeo_Connection_Status_With_Error_Message, connection.ErrorMessage));
+                Common.Logger.Write(Common.Enum.LogLevel.Info, string.Format(Strings.Logger_Nuxeo_Connection_Status_With_Error_Message, connection.ErrorMessage));
                 return string.Format(SettingsViewRes.Connection_Status_Basic_Error, string.IsNullOrEmpty(connection.ErrorMessage) ? Strings.Deactive : connection.ErrorMessage);
             }
 
@@ -149,7 +149,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
         /// <param name="refreshToken">potential refresh token already saved in the application settings</param>
         public void ConnectOAuth(string hostname, string clientId, string accessToken, string refreshToken)
         {
-            Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.Logger_Nuxeo_Trying_Connection_oauth2);
+            Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.Logger_Nuxeo_Trying_Connection_oauth2);
             // check existing settings for access token
             if (!string.IsNullOrEmpty(accessToken) && !string.IsNullOrEmpty(refreshToken))
             {
@@ -238,7 +238,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
                         if (errors != SslPolicyErrors.None)
                         {
                             var logMsg = string.Format(Strings.Logger_DisableCertificateCheck_ValidationErrors, certificate.Issuer, (int) errors);
-                            Common.Logger.Write(LogLevel.InfoLevel, logMsg);
+                            Common.Logger.Write(LogLevel.Info, logMsg);
                         }
 
                         return true;
@@ -276,7 +276,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
 
         private void ShowOAuthLogin(string hostname, string clientId, bool resetCookies)
         {
-            Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.Logger_Nuxeo_NoAccessToken_Found);
+            Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.Logger_Nuxeo_NoAccessToken_Found);
             OAuthConnection connection = null;
 
             OAuthViewModel model = new OAuthViewModel(hostname, clientId, resetCookies);
@@ -299,7 +299,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
                 {
                     connection = m_connectorIntegrator.OAuthConnect(request);
                     m_currentConnection = connection;
-                    Messenger.Instance.Send(Signal.SaveTokens, null, new object[] { connection.AccessToken, connection.RefreshToken });
+                    Messenger.Instance.Send(Signal.OAuthTokensRefreshedWithParameters, null, new object[] { connection.AccessToken, connection.RefreshToken });
                 }
                 catch (Exception exception)
                 {

@@ -50,7 +50,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
                 failedDownloads.AddRange(await Task.Run(() => documentIntegrator.DownloadFolders(folder, folders, progress, m_LoadCancellationTokenSource),
                     m_LoadCancellationTokenSource.Token));
 
-                Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.UploadFilesDownLoad_Successfull);
+                Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.UploadFilesDownLoad_Successfull);
                 if (onSuccess != null)
                 {
                     ThisAddinPresentation.Dispatcher.Invoke(onSuccess);
@@ -58,7 +58,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
             }
             catch (TaskCanceledException)
             {
-                Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.UploadFilesDownLoad_Aborted);
+                Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.UploadFilesDownLoad_Aborted);
                 throw;
             }
 
@@ -93,7 +93,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
             {
                 // cooldown to allow successfully completed upload
                 Thread.Sleep(1000);
-                Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.UploadFilesDownLoad_Aborted);
+                Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.UploadFilesDownLoad_Aborted);
                 throw;
             }
 
@@ -121,7 +121,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
                     m_LoadCancellationTokenSource.Token));
                 failedUploads.AddRange(await Task.Run(() => documentIntegrator.UploadFiles(otherFiles, targetContext, progress, m_LoadCancellationTokenSource),
                     m_LoadCancellationTokenSource.Token));
-                Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.UploadFilesDownLoad_Successfull);
+                Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.UploadFilesDownLoad_Successfull);
                 if (onSuccess != null)
                 {
                     // cooldown to allow successfully completed upload
@@ -133,7 +133,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
             {
                 // cooldown to allow successfully completed upload
                 Thread.Sleep(1000);
-                Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.UploadFilesDownLoad_Aborted);
+                Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.UploadFilesDownLoad_Aborted);
                 throw;
             }
 

@@ -19,9 +19,9 @@ namespace Mitator.OutlookClient.Presentation.Manager
         public static bool ShowAddAttachment(List<NuxeoRepoItem> selectedItems)
         {
             // Only a single file or mail that is not an attachment can take attachments; the type
-            // is compared with the lower-cased enum name, for example "file".
+            // is compared with the enum name, which is the server's type name, for example "File".
             return IsSingleElement(selectedItems) && (HasPermission(selectedItems[0], Permission.Write) || HasPermission(selectedItems[0], Permission.ReadWrite)) && selectedItems[0].Title != Constants.NO_ACCESS && !selectedItems[0].IsAttachment &&
-                (selectedItems[0].Type == DocumentType.File.ToString().ToLower() || selectedItems[0].Type == DocumentType.Mail.ToString().ToLower());
+                (selectedItems[0].Type == DocumentType.File.ToString() || selectedItems[0].Type == DocumentType.MailMessage.ToString());
         }
 
         public static bool ShowAddToFavorites(List<NuxeoRepoItem> selectedItems)
@@ -52,7 +52,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
 
         public static bool ShowCreateNewVersion(List<NuxeoRepoItem> selectedItems, bool isCheckedOutRelevant = true)
         {
-            bool result = IsSingleElement(selectedItems) && HasPermission(selectedItems[0], Permission.Versioning)
+            bool result = IsSingleElement(selectedItems) && HasPermission(selectedItems[0], Permission.WriteVersion)
                && selectedItems[0].IsFile && selectedItems[0].Title != Constants.NO_ACCESS && !selectedItems[0].IsAttachment && selectedItems[0].Facets != null
                && selectedItems[0].Facets.Contains(Constants.VERSIONABLE_FACET);
 
@@ -84,7 +84,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
 
             foreach (NuxeoRepoItem item in selectedItems)
             {
-                if (!HasPermission(item, Permission.Delete) || item.IsAttachment)
+                if (!HasPermission(item, Permission.Remove) || item.IsAttachment)
                 {
                     return false;
                 }
@@ -150,7 +150,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
             bool hasSelectTypeMismatch =
                 selectedItems.Any() && selectedItems.Count > 1 && selectedItems.Find(item => item.IsFolder || item.IsFile) == null;
             bool noPermission =
-                selectedItems.Find(item => HasPermission(item, Permission.Delete)) == null;
+                selectedItems.Find(item => HasPermission(item, Permission.Remove)) == null;
             bool canPasteSelectedItems = ShowPaste(relocateParameters, selectedItems, currentContext, isSearchOrFavoritesMode);
 
             // No action is shown when there is no context, for an inaccessible single item unless

@@ -215,7 +215,7 @@ namespace Mitator.OutlookClient.Presentation.Dialogs.Settings
 
         internal void ValidateOAuthAuthentication()
         {
-            if (ConnectionType != ConnectionType.OAuth2) return;
+            if (ConnectionType != ConnectionType.OAuth) return;
 
             // A whitespace-only client id counts as empty.
             if (string.IsNullOrWhiteSpace(ClientId))

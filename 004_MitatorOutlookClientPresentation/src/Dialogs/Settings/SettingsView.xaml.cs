@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
+using LicenseManager = Mitator.OutlookClient.Presentation.Manager.License.LicenseManager;
 
 namespace Mitator.OutlookClient.Presentation.Dialogs.Settings
 {
@@ -102,8 +103,8 @@ namespace Mitator.OutlookClient.Presentation.Dialogs.Settings
             // Clears the tokens only in the model. They reach storage when SetProperties runs.
             settingsViewModel.ConnectionModel.RefreshToken = null;
             settingsViewModel.ConnectionModel.AccessToken = null;
-            // Then sends ForceReconnect through the messenger.
-            Messenger.Instance.Send(Signal.ForceReconnect);
+            // Then sends SettingsReloadWithoutParameters through the messenger.
+            Messenger.Instance.Send(Signal.SettingsReloadWithoutParameters);
 
             textBlockResetOAuthStatus.Text = SettingsViewRes.Text_OAuth_Reset;
         }

@@ -126,7 +126,7 @@ namespace Mitator.OutlookClient.Presentation.Dialogs.Settings
                 // block with an exception.
                 try
                 {
-                    Messenger.Instance.Send(Signal.RefreshLocalResources);
+                    Messenger.Instance.Send(Signal.SettingsReloadWithoutParameters);
                 }
                 catch (Exception exception)
                 {

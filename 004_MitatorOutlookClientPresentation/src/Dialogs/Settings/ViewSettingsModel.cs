@@ -155,9 +155,9 @@ namespace Mitator.OutlookClient.Presentation.Dialogs.Settings
 
         private bool IsMoveDownOrBottomEnabled()
         {
-            // The column whose header equals NUXEO_FIELD_ID, compared ignoring case, can never
+            // The column whose header equals ColumnIcon, compared ignoring case, can never
             // move down or to the bottom.
-            bool isEnabled = !TORBETOR.Attachments.String.NUXEO_FIELD_ID.Equals(m_selectedColumn.HeaderName, StringComparison.InvariantCultureIgnoreCase);
+            bool isEnabled = !Constants.PresentationConstants.ColumnIcon.Equals(m_selectedColumn.HeaderName, StringComparison.InvariantCultureIgnoreCase);
 
             // The last column cannot move further down.
             if (isEnabled && ListViewSettings != null)

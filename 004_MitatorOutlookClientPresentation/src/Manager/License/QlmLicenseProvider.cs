@@ -69,7 +69,7 @@ namespace Mitator.OutlookClient.Presentation.Manager.License
                 throw new ArgumentNullException(Strings.Logger_QlmLicense_PublicKeyNull);
             }
 
-            Common.Logger.Write(Common.Enum.LogLevel.InfoLevel, Strings.Logger_QlmLicense_Initial);
+            Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.Logger_QlmLicense_Initial);
             fQlmLicense.DefineProduct(productId, null, majorVersion, minorVersion, null, productKey);
             fQlmLicense.PublicKey = publicKey;
         }

@@ -5,7 +5,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
 {
     /// <summary>
     /// Message and severity passed to NotificationArea.Visualize. Null or empty text hides the
-    /// strip, and only Critical, Warn, Info and Trace choose an icon.
+    /// strip, and only Error, Warning, Info and Debug choose an icon.
     /// </summary>
     public class NotificationsEventArgs : EventArgs
     {

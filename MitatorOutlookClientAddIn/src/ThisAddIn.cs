@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using Extensibility;
@@ -33,6 +35,8 @@ namespace Mitator.OutlookClient.AddIn
         private ICTPFactory m_taskPaneFactory;
         private CustomTaskPane m_taskPane;
         private IRibbonUI m_ribbon;
+        private Outlook.Inspectors m_inspectors;
+        private readonly Dictionary<Outlook.Inspector, CustomTaskPane> m_inspectorPanes = new Dictionary<Outlook.Inspector, CustomTaskPane>();
 
         public object Application
         {
@@ -69,32 +73,14 @@ namespace Mitator.OutlookClient.AddIn
 
         public void OnStartupComplete(ref Array custom)
         {
-            var settings = RuntimeSettings.Instance;
-
-            m_taskPane = m_taskPaneFactory.CreateCTP(TaskPaneHost.ProgIdName, AboutViewRes.Text_Productname, ((Outlook.Application)m_application).ActiveExplorer());
-            // The view joins its view model's events when it is loaded, so the data context is set first.
-            ((TaskPaneHost)m_taskPane.ContentControl).Controls.Add(new ElementHost
-            {
-                Dock = DockStyle.Fill,
-                Child = new NuxeoPanelView { DataContext = new NuxeoPanelViewModel() }
-            });
-
-            // A pane docked at the top or bottom takes only a height, one docked at a side only a width.
-            m_taskPane.DockPosition = settings.DockPosition;
-            if (settings.DockPosition == MsoCTPDockPosition.msoCTPDockPositionTop || settings.DockPosition == MsoCTPDockPosition.msoCTPDockPositionBottom)
-            {
-                m_taskPane.Height = settings.Addin_Height;
-            }
-            else
-            {
-                m_taskPane.Width = settings.Addin_Width;
-            }
-            m_taskPane.Visible = settings.IsAddinVisible;
+            m_taskPane = CreateTaskPane(((Outlook.Application)m_application).ActiveExplorer());
+            m_taskPane.Visible = RuntimeSettings.Instance.IsAddinVisible;
             m_taskPane.VisibleStateChange += OnTaskPaneChanged;
             m_taskPane.DockPositionStateChange += OnTaskPaneChanged;
 
-            // The first connection, the way the view model reconnects after the settings were saved.
-            Messenger.Instance.Send(Signal.SettingsReloadWithoutParameters);
+            // Kept referenced, so that its event stays joined.
+            m_inspectors = ((Outlook.Application)m_application).Inspectors;
+            m_inspectors.NewInspector += OnNewInspector;
         }
 
         public void OnAddInsUpdate(ref Array custom)
@@ -151,6 +137,62 @@ namespace Mitator.OutlookClient.AddIn
         public void OnHelp(IRibbonControl control)
         {
             new HostInteractor().OnHelpClicked();
+        }
+
+        /// <summary>
+        /// Creates the task pane in the given explorer or inspector window, docked and sized as the runtime settings say.
+        /// </summary>
+        private CustomTaskPane CreateTaskPane(object window)
+        {
+            var settings = RuntimeSettings.Instance;
+
+            var taskPane = m_taskPaneFactory.CreateCTP(TaskPaneHost.ProgIdName, AboutViewRes.Text_Productname, window);
+            // The view joins its view model's events when it is loaded, so the data context is set first.
+            var view = new NuxeoPanelView { DataContext = new NuxeoPanelViewModel() };
+            view.Loaded += OnPanelViewLoaded;
+            ((TaskPaneHost)taskPane.ContentControl).Controls.Add(new ElementHost
+            {
+                Dock = DockStyle.Fill,
+                Child = view
+            });
+
+            // A pane docked at the top or bottom takes only a height, one docked at a side only a width.
+            taskPane.DockPosition = settings.DockPosition;
+            if (settings.DockPosition == MsoCTPDockPosition.msoCTPDockPositionTop || settings.DockPosition == MsoCTPDockPosition.msoCTPDockPositionBottom)
+            {
+                taskPane.Height = settings.Addin_Height;
+            }
+            else
+            {
+                taskPane.Width = settings.Addin_Width;
+            }
+            return taskPane;
+        }
+
+        /// <summary>
+        /// The first connection, the way the view model reconnects after the settings were saved. It is sent once the
+        /// view's own Loaded handler has joined the view model's events, so that a refusal reaches the view.
+        /// </summary>
+        private static void OnPanelViewLoaded(object sender, RoutedEventArgs e)
+        {
+            ((NuxeoPanelView)sender).Loaded -= OnPanelViewLoaded;
+            Messenger.Instance.Send(Signal.SettingsReloadWithoutParameters);
+        }
+
+        /// <summary>
+        /// Gives a new item window the task pane while the setting asks for it, and keeps the pane until the window closes.
+        /// </summary>
+        private void OnNewInspector(Outlook.Inspector inspector)
+        {
+            if (!FeatureSettings.Instance.IsShowAddinInNewItemsEnabled)
+            {
+                return;
+            }
+
+            var taskPane = CreateTaskPane(inspector);
+            taskPane.Visible = true;
+            m_inspectorPanes.Add(inspector, taskPane);
+            ((Outlook.InspectorEvents_10_Event)inspector).Close += () => m_inspectorPanes.Remove(inspector);
         }
 
         /// <summary>

@@ -34,6 +34,15 @@ namespace Microsoft.Office.Interop.Outlook
         object ActiveWindow();
 
         Explorer ActiveExplorer();
+
+        Inspectors Inspectors { get; }
+    }
+
+    public delegate void InspectorsEvents_NewInspectorEventHandler(Inspector Inspector);
+
+    public interface Inspectors
+    {
+        event InspectorsEvents_NewInspectorEventHandler NewInspector;
     }
 
     public interface _Explorer
@@ -52,7 +61,14 @@ namespace Microsoft.Office.Interop.Outlook
         int Count { get; }
     }
 
-    public interface Inspector
+    public delegate void InspectorEvents_10_CloseEventHandler();
+
+    public interface InspectorEvents_10_Event
+    {
+        event InspectorEvents_10_CloseEventHandler Close;
+    }
+
+    public interface Inspector : InspectorEvents_10_Event
     {
         object CurrentItem { get; }
     }

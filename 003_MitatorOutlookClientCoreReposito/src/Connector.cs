@@ -185,10 +185,6 @@ namespace Mitator.OutlookClient.Core.Repository {
             request.AddQueryParameter(ParameterTemplates.RefreshToken, currentConnection.RefreshToken);
             IRestResponse response = client.Execute(request);
 
-            if (response.StatusCode == HttpStatusCode.Unauthorized)
-            {
-                throw new UnauthorizedStatusException(Mitator.OutlookClient.Core.Properties.ErrorMessages.Authentication_Unauthorized);
-            }
             HandleHttpError(response.StatusCode, null);
 
             AccessTokenJsonResponse jsonResponse = JsonConvert.DeserializeObject<AccessTokenJsonResponse>(response.Content);

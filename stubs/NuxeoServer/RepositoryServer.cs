@@ -32,7 +32,7 @@ namespace NuxeoServer
             public string Header(string name) => Context.Request.Headers[name];
             public JObject Json => Body.Length == 0 ? new JObject() : JObject.Parse(Encoding.UTF8.GetString(Body));
             public List<string> Enrichers => Context.Request.Headers.AllKeys
-                .Where(k => k.StartsWith("enrichers", StringComparison.OrdinalIgnoreCase) || k.StartsWith("X-NXenrichers", StringComparison.OrdinalIgnoreCase))
+                .Where(k => k.StartsWith("enrichers", StringComparison.OrdinalIgnoreCase))
                 .SelectMany(k => Context.Request.Headers[k].Split(',')).Select(e => e.Trim()).ToList();
         }
 
@@ -46,7 +46,7 @@ namespace NuxeoServer
         public Repository Repository { get; }
         /// <summary>Largest page a listing returns, whatever page size is asked for.</summary>
         public int MaxPageSize { get; set; } = 1000;
-        public TimeSpan TokenLifetime { get; set; } = TimeSpan.FromHours(1);
+        static readonly TimeSpan TokenLifetime = TimeSpan.FromHours(1);
         public string BaseUrl { get; private set; }
 
         public RepositoryServer(string user, string password, string clientId)
@@ -228,13 +228,10 @@ namespace NuxeoServer
             return Html(302, "<html><body><a href=\"" + WebUtility.HtmlEncode(location) + "\">Continue</a></body></html>");
         }
 
-        /// <summary>The token endpoint: authorization_code and refresh_token grants, parameters in the query string or the form body.</summary>
+        /// <summary>The token endpoint: authorization_code and refresh_token grants, parameters in the query string.</summary>
         object Token(Call call)
         {
-            var p = new Dictionary<string, string>(call.Query);
-            if ((call.Header("Content-Type") ?? "").StartsWith("application/x-www-form-urlencoded"))
-                foreach (var pair in ParseQuery(Encoding.UTF8.GetString(call.Body))) p[pair.Key] = pair.Value;
-            string Param(string key) => p.TryGetValue(key, out var value) ? value : null;
+            string Param(string key) => Q(call, key);
             if (Param("client_id") != clientId) throw new HttpError(400, "invalid_client");
             if (Param("grant_type") == "authorization_code")
             {
@@ -267,8 +264,7 @@ namespace NuxeoServer
             {
                 ["entity-type"] = "user",
                 ["id"] = user,
-                ["properties"] = new JObject { ["username"] = user, ["firstName"] = user, ["lastName"] = "", ["email"] = user + "@localhost" },
-                ["isAdministrator"] = false,
+                ["properties"] = new JObject { ["username"] = user },
             };
         }
 
@@ -278,9 +274,7 @@ namespace NuxeoServer
         {
             var pageSize = long.TryParse(Q(call, "pageSize"), out var size) ? size : 0;
             if (pageSize <= 0 || pageSize > MaxPageSize) pageSize = all.Count > MaxPageSize || pageSize > MaxPageSize ? MaxPageSize : 0;
-            long offset = 0;
-            if (long.TryParse(Q(call, "offset"), out var o)) offset = o;
-            else if (long.TryParse(Q(call, "currentPageIndex"), out var index)) offset = index * pageSize;
+            var offset = long.TryParse(Q(call, "offset"), out var o) ? o : 0;
             var entries = all.Skip((int)offset).Take(pageSize == 0 ? int.MaxValue : (int)pageSize).ToList();
             var page = new Page { Entries = entries, Total = all.Count, PageSize = pageSize, Offset = offset, MaxPageSize = MaxPageSize };
             return Repository.PageJson(page, call.BaseUrl, call.Enrichers);
@@ -414,8 +408,7 @@ namespace NuxeoServer
                 if (extractAttachments) doc.Files = mail.Attachments;
                 return doc;
             }
-            var type = (blob.MimeType ?? "").StartsWith("image/") ? "Picture" : "File";
-            var created = Repository.Create(parent, type, blob.Name, blob.Name);
+            var created = Repository.Create(parent, "File", blob.Name, blob.Name);
             created.Content = blob;
             return created;
         }
@@ -456,7 +449,7 @@ namespace NuxeoServer
                     }
                     return Json(call, targets.Single());
                 case "FileManager.CreateFolder":
-                    var name = (string)context.Properties().FirstOrDefault()?.Value;
+                    var name = (string)context["name"];
                     if (string.IsNullOrEmpty(name)) throw new HttpError(400, "No folder name given");
                     var parent = Doc(input.Single());
                     return Json(call, Repository.Create(parent, parent.Type == "WorkspaceRoot" ? "Workspace" : "Folder", name, name));

@@ -16,10 +16,7 @@ namespace Microsoft.Office.Interop.Outlook
 
     public enum OlBodyFormat
     {
-        olFormatUnspecified = 0,
-        olFormatPlain = 1,
-        olFormatHTML = 2,
-        olFormatRichText = 3
+        olFormatHTML = 2
     }
 
     public enum OlAttachmentType
@@ -89,7 +86,7 @@ namespace Microsoft.Office.Interop.Outlook
     {
         Attachments Attachments { get; }
 
-        string Subject { get; set; }
+        string Subject { get; }
 
         OlBodyFormat BodyFormat { get; set; }
 
@@ -110,7 +107,7 @@ namespace Microsoft.Office.Interop.Outlook
     {
         Attachments Attachments { get; }
 
-        string Subject { get; set; }
+        string Subject { get; }
 
         void SaveAs(string Path, object Type);
     }
@@ -123,7 +120,7 @@ namespace Microsoft.Office.Interop.Outlook
     {
         Attachments Attachments { get; }
 
-        string Subject { get; set; }
+        string Subject { get; }
 
         void SaveAs(string Path, object Type);
     }

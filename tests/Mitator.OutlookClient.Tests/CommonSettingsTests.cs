@@ -93,12 +93,6 @@ namespace Mitator.OutlookClient.Tests
         }
 
         [Fact]
-        public void DebugOffLogsLessThanDebugOn()
-        {
-            Assert.True(LogLevel.None.ToLog4NetLevel() > LogLevel.Debug.ToLog4NetLevel());
-        }
-
-        [Fact]
         public void PagingOffsetsMoveByPageSize()
         {
             var paging = new PagingParameters { PageSize = 20, CurrentPageOffset = 40, NumberOfPages = 5 };

@@ -433,7 +433,7 @@ namespace Mitator.OutlookClient.Tests
         }
 
         [Fact]
-        public void StatusHandling_401WithARefusedRefresh_AndOtherErrors()
+        public void StatusHandling_401ThenARefreshRefusedWith400_AndOtherErrors()
         {
             // 412 is the licence test's refusal.
             Assert.Throws<HttpStatusException>(() => f.Docs.GetItemForUid("no-such-document"));

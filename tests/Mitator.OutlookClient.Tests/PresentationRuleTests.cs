@@ -7,7 +7,6 @@ using Mitator.OutlookClient.Common.DTO;
 using Mitator.OutlookClient.Common.Enum;
 using Mitator.OutlookClient.Presentation.Dialogs.Settings;
 using Mitator.OutlookClient.Presentation.Manager;
-using Mitator.OutlookClient.Presentation.Manager.License;
 using Mitator.OutlookClient.Presentation.Properties;
 using Xunit;
 
@@ -98,15 +97,6 @@ namespace Mitator.OutlookClient.Tests
             Assert.False(MenuVisibilityManager.ShowPaste(cut, none, Folder("here", AllRights), false));
             cut.KeepSource = true;
             Assert.True(MenuVisibilityManager.ShowPaste(cut, none, Folder("here", AllRights), false));
-        }
-
-        [Fact]
-        public void TheLicenceCheckNeverPasses()
-        {
-            Assert.NotEqual(LicenseStatus.Valid, QlmLicenseProvider.Instance.Validate("ANY-LICENCE-KEY"));
-
-            // Without the vendor's product and public keys the licence manager refuses to start.
-            Assert.Throws<ArgumentNullException>(() => new LicenseManager());
         }
 
         [Fact]

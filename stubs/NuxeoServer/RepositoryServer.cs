@@ -176,6 +176,8 @@ namespace NuxeoServer
                 return Operation(call, m.Groups[1].Value);
             if (path == "ui/" || path == "ui")
                 return Html(200, BrowserPage);
+            if ((m = Regex.Match(path, "^wopi/edit/([^/]+)/(.+)$")).Success && method == "GET")
+                return WopiPage(Doc(m.Groups[1].Value), Uri.UnescapeDataString(m.Groups[2].Value));
             throw new HttpError(404, "Not found: " + method + " " + path);
         }
 
@@ -551,6 +553,10 @@ namespace NuxeoServer
             return "<html lang=\"" + WebUtility.HtmlEncode(lang ?? "en") + "\"><body><h1>" + WebUtility.HtmlEncode((string)doc.Props["dc:title"])
                    + "</h1><table>" + rows + "</table></body></html>";
         }
+
+        /// <summary>The Office Online edit address of a document's file: a plain page that names the document and the file.</summary>
+        object WopiPage(Doc doc, string xpath) => Html(200, "<html><head><title>Office Online</title></head><body><h1>" + WebUtility.HtmlEncode((string)doc.Props["dc:title"])
+            + "</h1><p>" + WebUtility.HtmlEncode(FindBlob(doc, xpath).Name) + "</p></body></html>");
 
         /// <summary>The web UI entry: the path after #!/browse names the document, which the page reads with the REST API.</summary>
         const string BrowserPage = "<html><head><title>Repository</title></head><body><h1 id=\"title\"></h1><p id=\"path\"></p><script>"

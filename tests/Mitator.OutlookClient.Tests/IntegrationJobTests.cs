@@ -418,6 +418,21 @@ namespace Mitator.OutlookClient.Tests
             page.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(RepositoryServerFixture.User + ":" + RepositoryServerFixture.Password));
             using (var response = (HttpWebResponse)page.GetResponse()) Assert.StartsWith("text/html", response.ContentType);
         }
+
+        [Fact]
+        public void EditWithOfficeOnline_AWordFileGetsAnEditAddressTheServerAnswers_AndATextFileNone()
+        {
+            var files = f.Upload(f.NewFolder(), "report.docx", "notes.txt");
+
+            Assert.Null(files[1].Properties.FileContent.Wopi);
+            var page = (HttpWebRequest)WebRequest.Create(files[0].Properties.FileContent.Wopi.EditUrl);
+            page.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(RepositoryServerFixture.User + ":" + RepositoryServerFixture.Password));
+            using (var response = (HttpWebResponse)page.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                Assert.Contains("report.docx", reader.ReadToEnd());
+            }
+        }
     }
 
     /// <summary>The rules the jobs rest on.</summary>

@@ -70,6 +70,7 @@ namespace Mitator.OutlookClient.Core.Repository {
                     Connection = null;
                     HandleHttpError(response.StatusCode, null);
                     basicAuthConnection.ErrorMessage = response.StatusCode + Mitator.OutlookClient.Core.Properties.ErrorMessages.Connector_WrongCredentials + response.ErrorMessage;
+                    return basicAuthConnection;
                 }
             }
             catch (Exception ex)
@@ -186,6 +187,11 @@ namespace Mitator.OutlookClient.Core.Repository {
             IRestResponse response = client.Execute(request);
 
             HandleHttpError(response.StatusCode, null);
+            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            {
+                throw new UnauthorizedStatusException(Mitator.OutlookClient.Core.Properties.ErrorMessages.Authentication_Unauthorized);
+            }
+            HttpStatusHandler.HandleHttpError(response.StatusCode, null);
 
             AccessTokenJsonResponse jsonResponse = JsonConvert.DeserializeObject<AccessTokenJsonResponse>(response.Content);
             var authenticator = new OAuth2AuthorizationRequestHeaderAuthenticator(jsonResponse.AccessToken, Strings.Strings.tokenType);

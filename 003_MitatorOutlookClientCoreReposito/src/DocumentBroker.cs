@@ -234,20 +234,19 @@ namespace Mitator.OutlookClient.Core.Repository
 
             var messageIdBuilder = new System.Text.StringBuilder();
             foreach (var messageId in messageIds)
-                messageIdBuilder.Append(Resource.SPECIAL_QUOTE).Append(messageId).Append(Resource.SPECIAL_QUOTE)
-                                .Append(Resource.SPECIAL_COMMA);
+                messageIdBuilder.Append(Resource.QUERY_PARAMETER_PLACEHOLDER).Append(Resource.SPECIAL_COMMA);
 
             var msgIdsPart = messageIdBuilder.ToString();
-            // Drop the separator appended after the last id, so the list has commas only between
-            // quoted ids. For ids a and b the builder holds "'a','b'," and this leaves "'a','b'"
-            // (with SPECIAL_QUOTE and SPECIAL_COMMA as the quote and comma). Because at least one
-            // id is required, the string always ends with a separator, so LastIndexOf never
-            // returns -1 here.
+            // Drop the separator appended after the last placeholder, so the list has commas only
+            // between placeholders. For ids a and b the builder holds "?,?," and this leaves "?,?"
+            // (with SPECIAL_COMMA as the comma); the ids themselves go as query parameters. Because
+            // at least one id is required, the string always ends with a separator, so LastIndexOf
+            // never returns -1 here.
             msgIdsPart = msgIdsPart.Remove(msgIdsPart.LastIndexOf(Resource.SPECIAL_COMMA));
             var fetchMetadataPart = Resource.FETCH_MESSAGE_BLOB_REQUEST;
 
-            // The quoted id list and the blob-fetch part are put into the service template, and
-            // the whole result is sent as a single query parameter.
+            // The placeholder list and the blob-fetch part are put into the service template, which
+            // is sent as a single query parameter, followed by one query parameter for each id.
             var serviceStr = string.Format(Resource.TEMPLATE_MESSAGE_RETRIEVAL_SERVICES, msgIdsPart, fetchMetadataPart);
             var request = new RestSharp.RestRequest(Resource.FETCH_MAIL_URL, Method.GET);
             request.AddHeader(Resource.PROPERTIES, Resource.CST_PROPERTIES);
@@ -258,6 +257,8 @@ namespace Mitator.OutlookClient.Core.Repository
             }
 
             request.AddQueryParameter(Resource.QP_SERVICE, serviceStr);
+            foreach (var messageId in messageIds)
+                request.AddQueryParameter(Resource.QP_QUERY_PARAMS, messageId);
             var response = JsonConvert.DeserializeObject<ChildrenJsonResponse>(ExecuteRequest(Connector.Instance.Connection, request).Content);
             return new ChildrenWithPagingInfo
             {

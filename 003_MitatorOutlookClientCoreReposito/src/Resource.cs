@@ -33,15 +33,16 @@ namespace Mitator.OutlookClient.Core.Repository
         internal const string QP_SEARCH_PAGE_OFFSET = "offset";
         internal const string QP_SEARCH_PAGE_SIZE = "pageSize";
 
-        // Mails by message id: an NXQL query, {0} = quoted ids joined by SPECIAL_COMMA,
-        // {1} = FETCH_MESSAGE_BLOB_REQUEST.
+        // Mails by message id: an NXQL query, {0} = one placeholder for each id joined by SPECIAL_COMMA,
+        // {1} = FETCH_MESSAGE_BLOB_REQUEST; the ids follow as QP_QUERY_PARAMS, one each.
         internal const string FETCH_MAIL_URL = "api/v1/query";
         internal const string QP_SERVICE = "query";
+        internal const string QP_QUERY_PARAMS = "queryParams";
         internal const string QP_PAGE_OFFSET = "offset";
         internal const string QP_PAGE_SIZE = "pageSize";
         internal const string TEMPLATE_MESSAGE_RETRIEVAL_SERVICES = "SELECT * FROM Document WHERE mail:messageId IN ({0}){1}";
         internal const string FETCH_MESSAGE_BLOB_REQUEST = " AND ecm:isVersion = 0 AND ecm:isTrashed = 0";
-        internal const string SPECIAL_QUOTE = "'";
+        internal const string QUERY_PARAMETER_PLACEHOLDER = "?";
         internal const string SPECIAL_COMMA = ",";
 
         // Headers

@@ -165,7 +165,7 @@ namespace NuxeoServer
             if ((m = Regex.Match(path, "^api/v1/path(/.*)$")).Success && method == "GET")
                 return Json(call, Repository.ByPath(Uri.UnescapeDataString(m.Groups[1].Value)) ?? throw new HttpError(404, "No document at " + m.Groups[1].Value));
             if (path == "api/v1/query" && method == "GET")
-                return Listing(call, Repository.Query(call.Query["query"], null, Q(call, "sortBy"), Q(call, "sortOrder")));
+                return Listing(call, Repository.Query(call.Query["query"], call.Context.Request.QueryString.GetValues("queryParams"), Q(call, "sortBy"), Q(call, "sortOrder")));
             if ((m = Regex.Match(path, "^api/v1/search/pp/([^/]+)/execute$")).Success && method == "GET")
                 return Listing(call, PageProvider(call, m.Groups[1].Value));
             if (path.TrimEnd('/') == "api/v1/upload" && method == "POST")

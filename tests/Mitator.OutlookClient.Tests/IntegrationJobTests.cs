@@ -37,7 +37,7 @@ namespace Mitator.OutlookClient.Tests
         public void BasicSignIn_ConnectsWithThePassword_AndNotWithAWrongOne()
         {
             f.SignIn("wrong");
-            Assert.False(Connector.Connection.IsConnected);
+            Assert.Null(Connector.Connection);
             Assert.Throws<ConnectionException>(() => Docs.GetRootChildren());
 
             f.SignIn();
@@ -233,7 +233,7 @@ namespace Mitator.OutlookClient.Tests
         public void UploadEmails_AreFoundAgainByMessageId_WithTheirAttachmentsExtracted()
         {
             var folder = f.NewFolder();
-            string emlId = Guid.NewGuid() + "@example.com", msgId = Guid.NewGuid() + "@example.com", plainId = Guid.NewGuid() + "@example.com";
+            string emlId = "o\\brien." + Guid.NewGuid() + "@example.com", msgId = Guid.NewGuid() + "@example.com", plainId = Guid.NewGuid() + "@example.com";
 
             Assert.Empty(Docs.UploadEmails(new List<string> { NewEml(emlId, "eml.csv"), NewMsg(msgId, "msg.csv") }, folder, null, new CancellationTokenSource(), true));
             Assert.Empty(Docs.UploadEmails(new List<string> { NewEml(plainId, "kept.csv") }, folder, null, new CancellationTokenSource(), false));

@@ -70,7 +70,7 @@ namespace Mitator.OutlookClient.Integration
             bool extractAttachments)
         {
             // Starts as a copy of the input. Each file is taken out once uploaded, so whatever is
-            // left is returned as not done.
+            // left is returned as not done. If the attach fails, every file is returned.
             var list = new List<string>(files);
             if (!files.Any())
             {
@@ -94,7 +94,13 @@ namespace Mitator.OutlookClient.Integration
                     var fileName = Path.GetFileName(file);
                     var statusMessage = string.Format(formatString, file);
                     progress?.Report(statusMessage);
-                    this.uploadBroker.UploadFile(file, HttpUtility.UrlEncode(fileName, Encoding.UTF8), batchId, i);
+                    if (!this.uploadBroker.UploadFile(file, HttpUtility.UrlEncode(fileName, Encoding.UTF8), batchId, i))
+                    {
+                        // A failed upload stays in the list and out of the attach request. The
+                        // next file takes its id.
+                        continue;
+                    }
+
                     var newAttachment = new NuxeoRepoItem.CreateAttachment
                                             {
                                                 Uploadbatch = batchId,
@@ -106,16 +112,18 @@ namespace Mitator.OutlookClient.Integration
                     list.Remove(file);
                 }
 
-                // Runs only after every upload succeeds. Files uploaded before a failure are
-                // already out of the returned list, although nothing gets attached.
+                // Not reached when an upload raises an error. Uploads reported as failed are not
+                // in the request.
                 this.documentBroker.UpdateFileAttachmentsDocument(targetContext, attachments);
 
             }
             catch (Exception exception)
             {
-                // Connection and HTTP errors are logged and the method goes on to return.
-                // Cancellation and other errors are raised again by LogException.
+                // Connection and HTTP errors are logged and the method goes on to return every
+                // file, as nothing was attached. Cancellation and other errors are raised again by
+                // LogException.
                 this.LogException(exception, targetContext.Title, TextResources.StringTable.GetCachedString01());
+                list = new List<string>(files);
             }
 
             return list;
@@ -335,7 +343,10 @@ namespace Mitator.OutlookClient.Integration
                         messageIds,
                         childrenWithPagingInfo.PagingParameters);
 
-                output.AddRange(childrenWithPagingInfo.Children);
+                if (childrenWithPagingInfo.Children != null)
+                {
+                    output.AddRange(childrenWithPagingInfo.Children);
+                }
             }
 
             return output;
@@ -422,13 +433,16 @@ namespace Mitator.OutlookClient.Integration
             // The download completes before the process starts, so the shell opens the finished
             // file with its associated program.
             this.documentBroker.DownloadDocument(downloadLocation, item);
-            new System.Diagnostics.Process
+            using (var process = new System.Diagnostics.Process
                     {
                         StartInfo =
                         {
                             FileName = downloadLocation
                         }
-                    }.Start();
+                    })
+            {
+                process.Start();
+            }
         }
 
         public void OpenInBrowser(string host, NuxeoRepoItem item)
@@ -470,13 +484,16 @@ namespace Mitator.OutlookClient.Integration
             {
                 return;
             }
-            new System.Diagnostics.Process
+            using (var process = new System.Diagnostics.Process
             {
                 StartInfo =
                 {
                     FileName = item.Properties.FileContent.Wopi.EditUrl
                 }
-            }.Start();
+            })
+            {
+                process.Start();
+            }
         }
 
         public List<NuxeoRepoItem> RelocateItems(RelocateParameters relocateParameters, NuxeoRepoItem target)
@@ -737,9 +754,9 @@ namespace Mitator.OutlookClient.Integration
                 var extension = TextResources.StringTable.GetCachedString26();
                 var invalidChars = Path.GetInvalidFileNameChars();
                 var folderName = FileUtil.NormalizeFileName(folder.Title, invalidChars);
-                // Path.ChangeExtension would replace anything after a dot in the title. For
-                // example, a folder titled "v1.2" loses ".2" from its archive name.
-                var archiveName = Path.ChangeExtension(folderName, extension);
+                // The added dot is the one Path.ChangeExtension replaces, so a folder titled "v1.2"
+                // keeps ".2" in its archive name.
+                var archiveName = Path.ChangeExtension(folderName + ".", extension);
                 var finalFileName = FileUtil.GetNextFileName(Path.Combine(rootFolder, archiveName));
 
                 var statusMessage = string.Format(statusMessageTemplate, folder.Title);

@@ -12,6 +12,8 @@ using Mitator.OutlookClient.Common.Contracts;
 using Mitator.OutlookClient.Common.DTO;
 using Mitator.OutlookClient.Common.Enum;
 using Mitator.OutlookClient.Common.Exceptions;
+using Mitator.OutlookClient.Core.Repository;
+using Mitator.OutlookClient.Core.Repository.Interface;
 using Mitator.OutlookClient.Integration;
 using Xunit;
 
@@ -257,6 +259,27 @@ namespace Mitator.OutlookClient.Tests
 
             var names = Docs.GetItemForUid(file.Uid).Properties.Attachments.Cast<NuxeoRepoItem.NuxeoFileContent>().Select(a => a.Name);
             Assert.Equal(new[] { "first.txt", "second.txt" }, names);
+
+            // An upload the broker reports as failed is returned and not attached; the others are.
+            var refused = f.NewFile("refused.txt", "3");
+            var refusing = new DocumentIntegrator(DocumentBroker.Instance, new RefusingUploadBroker { Refused = refused });
+            Assert.Equal(new[] { refused }, refusing.AddAttachments(new List<string> { refused, f.NewFile("third.txt", "3") }, Docs.GetItemForUid(file.Uid), null, null, false));
+            names = Docs.GetItemForUid(file.Uid).Properties.Attachments.Cast<NuxeoRepoItem.NuxeoFileContent>().Select(a => a.Name);
+            Assert.Equal(new[] { "first.txt", "second.txt", "third.txt" }, names);
+
+            // A version refuses the attach update: every file is returned as not done.
+            Docs.CreateNewVersion(file, IncrementVersion.Minor);
+            var version = Docs.FetchDocumentVersions(file.Uid).Children.Single();
+            var fourth = f.NewFile("fourth.txt", "4");
+            Assert.Equal(new[] { fourth }, Docs.AddAttachments(new List<string> { fourth }, version, null, null, false));
+        }
+
+        class RefusingUploadBroker : IUploadBroker
+        {
+            public string Refused;
+            public string CreateBatchId() => UploadBroker.Instance.CreateBatchId();
+            public bool UploadFile(string file, string filename, string batchId, int index) => file != Refused && UploadBroker.Instance.UploadFile(file, filename, batchId, index);
+            public NuxeoRepoItem UploadFileViaFilemanager(string file, NuxeoRepoItem targetContext, CancellationTokenSource cancellationTokenSource, bool extractAttachments = false) => throw new NotSupportedException();
         }
 
         // ---------------------------------------------------------------- download

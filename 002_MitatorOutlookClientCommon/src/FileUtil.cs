@@ -34,9 +34,8 @@ namespace Mitator.OutlookClient.Common
 			if (val >= 1024)
 			{
 				val /= 1024;
-				// After one division the value is at least 1, so this test only fails at exactly
-				// 1024 bytes, which is then shown as 1 in bytes units.
-				if (val > 1)
+				// After one division the value is at least 1, so 1024 bytes is shown as 1 kB.
+				if (val >= 1)
 				{
 					if (val < 1024)
 						suffix = Localization.Resources.FileUtil_kB;
@@ -60,10 +59,9 @@ namespace Mitator.OutlookClient.Common
 			var files = new List<string>();
 			foreach (var file in fileArray)
 			{
-				// The comparison is case-sensitive, so an extension written in different case than
-				// the resource is not picked up.
-				if (Path.GetExtension(file) == Localization.Resources.FileUtil_Extension_Eml ||
-					Path.GetExtension(file) == Localization.Resources.FileUtil_Extension_MSG)
+				// The comparison ignores case, so ".EML" and ".Msg" are picked up as well.
+				if (string.Equals(Path.GetExtension(file), Localization.Resources.FileUtil_Extension_Eml, StringComparison.OrdinalIgnoreCase) ||
+					string.Equals(Path.GetExtension(file), Localization.Resources.FileUtil_Extension_MSG, StringComparison.OrdinalIgnoreCase))
 				{
 					files.Add(file);
 				}
@@ -113,8 +111,8 @@ namespace Mitator.OutlookClient.Common
 			//search file name  with the extension(.docx, .exe)
 			if (!string.IsNullOrEmpty(extension))
 			{
-				// Replace swaps every occurrence of the extension text in the path, not only the
-				// one at the end.
+				// The counter goes in before the extension at the end of the path, so the same text
+				// elsewhere in it (a folder name, a doubled extension) is kept.
 				while (File.Exists(fileName))
 				{
 					// The first hit appends a counter before the extension; later hits bump that
@@ -122,7 +120,7 @@ namespace Mitator.OutlookClient.Common
 					// and ")".
 					if (iterator == 0)
 					{
-						fileName = fileName.Replace(extension, $"{Localization.Resources.FileUtil_SuffixSeparator}{++iterator}{Localization.Resources.FileUtil_SuffixEnd}{extension}");
+						fileName = fileName.Insert(fileName.Length - extension.Length, $"{Localization.Resources.FileUtil_SuffixSeparator}{++iterator}{Localization.Resources.FileUtil_SuffixEnd}");
 					}
 					else //if already exist then just change the iteration
 					{

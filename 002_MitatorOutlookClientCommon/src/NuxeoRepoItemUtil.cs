@@ -21,11 +21,12 @@ namespace Mitator.OutlookClient.Common
     public static string GetBrowserUrl(string host, NuxeoRepoItem item)
     {
       // The host's trailing slashes are removed so the browser path segment is not doubled, and
-      // the item path is escaped so slashes and spaces in it survive in the link.
+      // each segment of the item path is escaped, the slashes between them kept, so spaces in it
+      // survive in the link and it still names the item's location.
       var builder = new StringBuilder()
         .Append(host.TrimEnd('/'))
         .Append(Localization.Resources.NuxeoRepoItemUtil_Browser_Url)
-        .Append(Uri.EscapeDataString(item.Path));
+        .Append(string.Join("/", item.Path.Split('/').Select(Uri.EscapeDataString)));
       return builder.ToString();
     }
   }

@@ -76,6 +76,19 @@ namespace Mitator.OutlookClient.Tests
             Assert.Equal(222, columns[1].Width);
             Assert.Equal(SortOrder.Descending, columns[2].SortOrder);
             Assert.False(columns[3].IsVisible);
+
+            // The same file edited by hand: without its declaration or with another one, and a column without its width.
+            var path = Directory.GetFiles(m_folder, "*-1.0.0.xml").Single();
+            var text = File.ReadAllText(path);
+            text = text.Substring(text.IndexOf("?>") + 2).TrimStart().Replace("Width=\"222\" ", "");
+            foreach (var declaration in new[] { "", "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" })
+            {
+                File.WriteAllText(path, declaration + text);
+                connection.Load();
+                Assert.Equal("jdoe", connection.Username);
+                loaded.Load();
+                Assert.Equal(80, loaded.ListViewSettings.Settings[1].Width);
+            }
         }
 
         [Fact]

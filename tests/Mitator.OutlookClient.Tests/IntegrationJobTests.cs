@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Mitator.OutlookClient.Common;
 using Mitator.OutlookClient.Common.Contracts;
 using Mitator.OutlookClient.Common.DTO;
 using Mitator.OutlookClient.Common.Enum;
@@ -246,6 +247,9 @@ namespace Mitator.OutlookClient.Tests
             Assert.Equal("eml.csv", AttachmentOf(emlId));
             Assert.Equal("msg.csv", AttachmentOf(msgId));
             Assert.Null(AttachmentOf(plainId));
+
+            // A drop into the pane picks the mails out of the dropped files, whatever the case of their extension.
+            Assert.Equal(new[] { "A.EML", "b.Msg" }, new[] { "A.EML", "notes.txt", "b.Msg" }.GetEmailsFromFiles());
         }
 
         [Fact]
@@ -436,7 +440,7 @@ namespace Mitator.OutlookClient.Tests
 
             var url = (string)build.Invoke(Docs, new object[] { f.Host + "/", folder });
 
-            Assert.Equal(f.Host + "/ui/#!/browse" + Uri.EscapeDataString(folder.Path), url);
+            Assert.Equal(f.Host + "/ui/#!/browse" + folder.Path.Replace(" ", "%20"), url);
             var page = (HttpWebRequest)WebRequest.Create(url);
             page.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(RepositoryServerFixture.User + ":" + RepositoryServerFixture.Password));
             using (var response = (HttpWebResponse)page.GetResponse()) Assert.StartsWith("text/html", response.ContentType);

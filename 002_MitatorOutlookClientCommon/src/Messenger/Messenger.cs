@@ -97,7 +97,7 @@ namespace Mitator.OutlookClient.Common.Messenger
             // A null recipient matches every registration for the signal, so Send(signal) reaches
             // all recipients.
             Func<SignalKey, bool> whereSignalRecipientFuncExpression =
-                key => key.Signal.Equals(signal) && key.Recipient.Equals(recipient);
+                key => key.Signal.Equals(signal) && Equals(key.Recipient, recipient);
 
             Func<SignalKey, bool> whereSignalFuncExpression = key => key.Signal.Equals(signal);
 

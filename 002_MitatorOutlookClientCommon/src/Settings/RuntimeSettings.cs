@@ -326,9 +326,7 @@ namespace Mitator.OutlookClient.Common.Settings
                 listViewColumnSetting.Position = position;
             }
             int width;
-            // The width attribute is read without a null check, unlike the others, so a column
-            // element without it throws here.
-            if (int.TryParse(subNodeChild.Attributes[WidthConst].Value, out width))
+            if (int.TryParse(subNodeChild.Attributes[WidthConst]?.Value, out width))
             {
                 listViewColumnSetting.Width = width;
             }

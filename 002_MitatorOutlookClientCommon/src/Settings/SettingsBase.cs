@@ -48,8 +48,8 @@ namespace Mitator.OutlookClient.Common.Settings
         public static string GetSettingsTemplatePath()
         {
             // Looks beside the assembly first, then in the roaming application data folder, then
-            // in the folder named by the TempPath variable; the last path is returned even if it
-            // does not exist.
+            // in the folder named by the TempPath variable (else the system temp folder); the last
+            // path is returned even if it does not exist.
             var uriPath = new Uri(typeof(Logger).Assembly.CodeBase);
 
             string settingsPathTemplate = Path.Combine(Path.GetDirectoryName(uriPath.LocalPath), LokalenPfadZuDerArchitekturSetzen);
@@ -61,7 +61,7 @@ namespace Mitator.OutlookClient.Common.Settings
 
             if (!File.Exists(settingsPathTemplate))
             {
-                settingsPathTemplate = Path.Combine(Environment.GetEnvironmentVariable(TempPath), LokalenPfadZuDerArchitekturSetzen);
+                settingsPathTemplate = Path.Combine(Environment.GetEnvironmentVariable(TempPath) ?? Path.GetTempPath(), LokalenPfadZuDerArchitekturSetzen);
             }
 
             return settingsPathTemplate;
@@ -386,11 +386,11 @@ namespace Mitator.OutlookClient.Common.Settings
             // An empty file leaves the document without nodes and without a declaration.
             if (!string.IsNullOrEmpty(xml))
             {
-                // Adds a declaration when the file text does not contain the declaration's
-                // content, e.g. a file saved without one.
-                if (!xml.Contains(declaration.InnerText))
+                // Adds a declaration when the file text does not begin with one, e.g. a file saved
+                // without one.
+                if (!xml.StartsWith("<?xml"))
                 {
-                    string declarationString = $"<?{declaration.InnerText}?>";
+                    string declarationString = $"<?xml {declaration.InnerText}?>";
                     xml = xml.Insert(0, declarationString);
                 }
                 document.LoadXml(xml);

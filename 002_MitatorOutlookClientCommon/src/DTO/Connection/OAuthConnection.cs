@@ -114,6 +114,10 @@ namespace Mitator.OutlookClient.Common.DTO.Connection
                 this.RefreshIfTokenExpired();
                 // </refresh access token>
 
+                // <add the refreshed authenticator to the refreshed rest client>
+                this.RestClient.Authenticator = this.OAuthAuthenticator;
+                // </add the refreshed authenticator to the refreshed rest client>
+
                 // <execute rest request again>
                 response = execution.Invoke(this.RestClient, request);
                 // </execute rest request again>

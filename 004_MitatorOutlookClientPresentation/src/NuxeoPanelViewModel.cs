@@ -2549,7 +2549,7 @@ namespace Mitator.OutlookClient.Presentation
                     }
 
                     // Falls es sich um Dateien handelt, wird eine Prüfung auf potenzielle Mails durchgeführt, welche ggf. entfernt werden.
-                    List<string> emailDropEntries = filePathArr.Where(item => (Path.GetExtension(item).Equals(Strings.FILE_EXTENSION_EMAIL) || Path.GetExtension(item).Equals(Strings.FILE_EXTENSION_EMAIL_UNSAFE))).ToList();
+                    List<string> emailDropEntries = filePathArr.Where(item => (Path.GetExtension(item).Equals(Strings.FILE_EXTENSION_EMAIL, StringComparison.OrdinalIgnoreCase) || Path.GetExtension(item).Equals(Strings.FILE_EXTENSION_EMAIL_UNSAFE, StringComparison.OrdinalIgnoreCase))).ToList();
 
                     List<string> skippedEmails = EmailDuplicationManager.GetSkippedEmails(emailDropEntries, m_documentIntegrator, out bool abortByUser);
 

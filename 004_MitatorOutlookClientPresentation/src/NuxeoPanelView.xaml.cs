@@ -473,8 +473,9 @@ namespace Mitator.OutlookClient.Presentation
             if (LogicalTreeHelper.GetParent((DependencyObject) e.OriginalSource) == listViewContextMenu)
             {
                 // Ends the nested loop started in OnGotFocusEvent. _frame is assigned only inside
-                // that queued callback.
-                _frame.Continue = false;
+                // that queued callback, so it is still null when focus leaves before that has run.
+                if (_frame != null)
+                    _frame.Continue = false;
             }
         }
 
@@ -544,7 +545,8 @@ namespace Mitator.OutlookClient.Presentation
         {
             m_listViewSettings = RuntimeSettings.Instance.ListViewSettings;
 
-            // With no stored settings, the existing columns stay as they are.
+            // With no stored settings, the existing columns stay as they are, with the width
+            // handlers they already have.
             if (m_listViewSettings != null && m_listViewSettings.Settings.Any())
             {
                 gridView.Columns.Clear();
@@ -589,9 +591,9 @@ namespace Mitator.OutlookClient.Presentation
 
                     gridView.Columns.Add(column);
                 }
-            }
 
-            AddActualWidthChangedEventToColumns();
+                AddActualWidthChangedEventToColumns();
+            }
         }
 
         private void SetSeparatorVisibility(NuxeoPanelViewModel viewModel)

@@ -1094,7 +1094,7 @@ namespace Mitator.OutlookClient.Presentation
             }
             catch (Exception ex)
             {
-                HandleException(ex, string.Format(Strings.CreateNewVersion_Exception, targetItems[0], createNewVersionViewModel.SelectedOption), () => OnCreateNewVersionCommand(targetItems));
+                HandleException(ex, string.Format(Strings.CreateNewVersion_Exception, targetItems[0], createNewVersionViewModel.SelectedOption), () => CreateNewVersionWithDialog(targetItems));
             }
         }
 
@@ -1516,7 +1516,7 @@ namespace Mitator.OutlookClient.Presentation
             try
             {
                 // The selected Outlook items are saved as temporary MSG files. They are deleted
-                // after the upload, but not when the upload is skipped or aborted.
+                // after the upload, and skipped or aborted ones right away.
                 List<string> msgFiles = InboxHelper.SaveInboxItemsAsMsg(InboxHelper.GetSelectedInboxItems());
 
                 List<string> skippedEmails = EmailDuplicationManager.GetSkippedEmails(msgFiles, m_documentIntegrator, out bool abortByUser);
@@ -1525,11 +1525,17 @@ namespace Mitator.OutlookClient.Presentation
                     foreach (string skippedMailPath in skippedEmails)
                     {
                         msgFiles.Remove(skippedMailPath);
+                        // Mails with the same subject share one file, which stays while one is uploaded.
+                        if (!msgFiles.Contains(skippedMailPath))
+                        {
+                            FileUtil.SafeDeleteFile(skippedMailPath);
+                        }
                     }
                 }
 
                 if (abortByUser || !msgFiles.Any())
                 {
+                    msgFiles.ForEach(FileUtil.SafeDeleteFile);
                     return;
                 }
 
@@ -1769,7 +1775,7 @@ namespace Mitator.OutlookClient.Presentation
                 }));
 
                 ThisAddinPresentation.Dispatcher.Invoke(() =>
-                    HandleException(e, Strings.NuxeoPanelViewModel_Error_UploadFiles, async () => await UploadFiles(dropTarget, onSuccess, filePathArr)));
+                    HandleException(e, Strings.NuxeoPanelViewModel_Error_UploadFiles, async () => await UploadFiles(dropTarget, onSuccess, filePathArr, addFilesAsAttachments)));
             }
         }
 
@@ -1824,9 +1830,9 @@ namespace Mitator.OutlookClient.Presentation
             }
             catch (Exception ex)
             {
-                // This message reads FileContent.Name of the first item, so it throws if that item
-                // has no file content.
-                HandleException(ex, string.Format(Strings.NuxeoPanelViewModel_Error_AddAttachment, SelectedItems[0].Properties.FileContent.Name, SelectedItems[0].Uid),
+                // The message reads FileContent.Name of the first item, empty when it has no file
+                // content.
+                HandleException(ex, string.Format(Strings.NuxeoPanelViewModel_Error_AddAttachment, SelectedItems[0].Properties.FileContent?.Name, SelectedItems[0].Uid),
                    () => OnAddAttachment(obj));
             }
         }
@@ -1848,7 +1854,7 @@ namespace Mitator.OutlookClient.Presentation
             }
             catch (Exception ex)
             {
-                HandleException(ex, string.Format(Strings.NuxeoPanelViewModel_Error_AddToFavorites, SelectedItems[0].Properties.FileContent.Name, SelectedItems[0].Uid), () => OnAddToFavorites(obj));
+                HandleException(ex, string.Format(Strings.NuxeoPanelViewModel_Error_AddToFavorites, SelectedItems[0].Properties.FileContent?.Name, SelectedItems[0].Uid), () => OnAddToFavorites(obj));
             }
 
             // The reload also runs after a failure, so the list always matches the server state.
@@ -2296,7 +2302,7 @@ namespace Mitator.OutlookClient.Presentation
             }
             catch (Exception ex)
             {
-                HandleException(ex, string.Format(Strings.NuxeoPanelViewModel_Error_RemoveFromFavorites, SelectedItems[0].Properties.FileContent.Name, SelectedItems[0].Uid),
+                HandleException(ex, string.Format(Strings.NuxeoPanelViewModel_Error_RemoveFromFavorites, SelectedItems[0].Properties.FileContent?.Name, SelectedItems[0].Uid),
                    () => OnRemoveFromFavorites(obj));
             }
 
@@ -2409,6 +2415,12 @@ namespace Mitator.OutlookClient.Presentation
             {
                 Logger.Write(LogLevel.Error, e.Message);
             }
+            catch (Exception ex)
+            {
+                // Cleared before the error is handled, so a retry after a new token is not blocked.
+                IsLoadInProgress = false;
+                HandleException(ex, Strings.NuxeoPanelViewModel_Error_DownloadFile, () => OnSendAsAttachment(obj));
+            }
             finally
             {
                 // The load flag is cleared even after a cancel, so later transfers are not
@@ -2498,7 +2510,7 @@ namespace Mitator.OutlookClient.Presentation
             }
             catch (Exception ex)
             {
-                HandleException(ex, string.Format(Strings.NuxeoPanelViewModel_Error_ShowMetadata, SelectedItems[0].Properties.FileContent.Name, SelectedItems[0].Uid),
+                HandleException(ex, string.Format(Strings.NuxeoPanelViewModel_Error_ShowMetadata, SelectedItems[0].Properties.FileContent?.Name, SelectedItems[0].Uid),
                    () => OnShowMetadataCommand(obj));
             }
         }

@@ -32,8 +32,11 @@ namespace Mitator.OutlookClient.Presentation
             if (e.NewValue == e.OldValue)
                 return;
 
-            // Contexts that are not ViewModelBase are ignored; the old context is not unsubscribed
-            // here.
+            // The old context stops reaching this window; contexts that are not ViewModelBase are
+            // ignored.
+            if (e.OldValue is ViewModelBase oldContext)
+                oldContext.ClosureRequested -= OnClosureRequested;
+
             if (!(e.NewValue is ViewModelBase context))
                 return;
 

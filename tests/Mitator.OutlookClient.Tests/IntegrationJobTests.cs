@@ -16,6 +16,8 @@ using Mitator.OutlookClient.Common.Exceptions;
 using Mitator.OutlookClient.Core.Repository;
 using Mitator.OutlookClient.Core.Repository.Interface;
 using Mitator.OutlookClient.Integration;
+using Mitator.OutlookClient.Presentation.Dialogs.Settings;
+using Mitator.OutlookClient.Presentation.Manager;
 using Xunit;
 
 namespace Mitator.OutlookClient.Tests
@@ -45,6 +47,12 @@ namespace Mitator.OutlookClient.Tests
 
             f.SignIn();
             Assert.True(Connector.Connection.IsConnected);
+
+            // The pane's connect reports the refused sign-in, not a later step on another connection.
+            var model = new ConnectionSettingsModel { ConnectionType = ConnectionType.Basic, HostUrl = f.Host, Username = RepositoryServerFixture.User,
+                                                      SecurePassword = new NetworkCredential(string.Empty, "wrong").SecurePassword };
+            var refused = Assert.Throws<ConnectionException>(() => ConnectionManager.Instance.Connect(model));
+            Assert.Contains(HttpStatusCode.Unauthorized.ToString(), refused.Message);
         }
 
         string AuthorizationCode()

@@ -14,7 +14,7 @@ namespace Mitator.OutlookClient.Tests
 {
     /// <summary>
     /// Rules of the task pane that need no WPF at run time: the context menu, where items may be
-    /// pasted, the licence gate and the connection settings' validation.
+    /// pasted, the licence gate, the connection settings' validation and the view settings' column moves.
     /// </summary>
     public class PresentationRuleTests
     {
@@ -77,6 +77,11 @@ namespace Mitator.OutlookClient.Tests
             Assert.Equal(new[] { "AddToFavorites", "Download", "Metadata", "OpenInBrowser", "SendAsAttachment", "SendAsLink", "Versions" },
                 Offered(new List<NuxeoRepoItem> { Document("File", "readonly.pdf", "Read") }, here));
 
+            // A file document without content offers no online edit, and opening the menu does not fail.
+            var empty = Document("File", "empty", AllRights);
+            empty.Properties.FileContent = null;
+            Assert.False(MenuVisibilityManager.ShowEditInWopi(new List<NuxeoRepoItem> { empty }, true));
+
             // Nothing selected: the current folder is the target.
             var pending = new RelocateParameters(new List<NuxeoRepoItem> { Document("File", "moved.pdf", AllRights) });
             Assert.Equal(new[] { "CreateFolder", "OpenInBrowser", "Paste", "Upload" }, Offered(new List<NuxeoRepoItem>(), Folder("elsewhere", AllRights), pending));
@@ -119,6 +124,31 @@ namespace Mitator.OutlookClient.Tests
 
                 model.Username = "alice";
                 Assert.False(model.HasErrors);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TEMP", oldTemp);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ViewSettingsMoveNoColumnOnceTheListIsReloaded()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "mitator-model-" + Guid.NewGuid().ToString("N"));
+            var oldTemp = Environment.GetEnvironmentVariable("TEMP");
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable("TEMP", folder);
+            try
+            {
+                var model = new ViewSettingsModel();
+                model.SelectedColumn = model.ListViewSettings[1];
+                Assert.True(model.IsMoveDownEnabled);
+
+                // Reopening the dialog, OK and Cancel reload the columns and keep the selection.
+                model.LoadProperties();
+                Assert.False(model.IsMoveDownEnabled);
+                Assert.False(model.IsMoveBottomEnabled);
             }
             finally
             {

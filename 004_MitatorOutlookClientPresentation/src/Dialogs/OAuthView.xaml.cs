@@ -93,8 +93,15 @@ namespace Mitator.OutlookClient.Presentation.Dialogs
                 WinInetHelper.SupressCookiePersist();
             }
 
-            // GetOAuthUri returns null when the hostname or client id is empty.
+            // GetOAuthUri returns null when the hostname or client id is empty; there is then
+            // nothing to sign in to, and the dialog closes without a code.
             var uri = m_ViewModel.GetOAuthUri(m_ViewModel.Hostname, m_ViewModel.ClientId);
+            if (uri == null)
+            {
+                m_ViewModel.CloseView(false);
+                return;
+            }
+
             authBrowser.Navigate(uri);
         }
 

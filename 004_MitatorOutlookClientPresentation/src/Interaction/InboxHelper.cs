@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -91,7 +92,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
                         // shows as "Reports".
                         var title = item.Title.Trim('/');
 
-                        linkTextBuilder.AppendFormat("{0}<a href=\"{1}\">{2}</a>", breakLine, uri, title);
+                        linkTextBuilder.AppendFormat("{0}<a href=\"{1}\">{2}</a>", breakLine, WebUtility.HtmlEncode(uri), WebUtility.HtmlEncode(title));
                     }
                 }
 
@@ -223,11 +224,16 @@ namespace Mitator.OutlookClient.Presentation.Interaction
                     var inboxItem = GetActiveInboxItem();
                     if (inboxItem == null)
                     {
-                        // With no open item, the first item selected in the explorer is used.
+                        // With no open item, the first item selected in the explorer is used; the
+                        // others are released.
                         var selectedItems = GetSelectedInboxItems();
                         if (selectedItems != null && selectedItems.Length > 0)
                         {
                             inboxItem = selectedItems[0];
+                            foreach (var otherItem in selectedItems.Skip(1))
+                            {
+                                Marshal.ReleaseComObject(otherItem);
+                            }
                         }
                     }
 

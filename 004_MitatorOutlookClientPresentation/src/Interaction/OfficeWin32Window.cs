@@ -14,7 +14,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
     {
         private readonly IntPtr _windowHandle;
 
-        [DllImport("user32", EntryPoint = "FindWindow")]
+        [DllImport("user32", EntryPoint = "FindWindow", CharSet = CharSet.Unicode)]
         internal static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
         public IntPtr Handle => _windowHandle;

@@ -78,8 +78,13 @@ namespace Mitator.OutlookClient.Presentation.Manager
             // establish connection based on the connection mode used
             if (connectionModel.ConnectionType == ConnectionType.Basic)
             {
-                // connect with basic auth credentials
-                ConnectBasic(connectionModel.HostUrl, connectionModel.Username, connectionModel.SecurePassword);
+                // connect with basic auth credentials; a failed sign-in is reported with its status
+                // instead of fetching the token and user on a missing or older connection
+                string connectionState = ConnectBasic(connectionModel.HostUrl, connectionModel.Username, connectionModel.SecurePassword);
+                if (connectionState != string.Format(SettingsViewRes.Connection_Status_Basic, connectionModel.Username))
+                {
+                    throw new ConnectionException(connectionState);
+                }
             }
             else
             {

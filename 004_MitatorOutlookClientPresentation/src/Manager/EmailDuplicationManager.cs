@@ -30,10 +30,9 @@ namespace Mitator.OutlookClient.Presentation.Manager
             var idsToLookFor = new List<string>();
             var messageIds = new List<Tuple<string, string>>();
 
-            // Extension matching is case-sensitive and exact, so a file named with ".MSG" falls
-            // into neither list and is never checked for duplicates.
-            var msgFiles = emails.Where(x => System.IO.Path.GetExtension(x).Equals(Constants.MSG_FILE_EXTENSION)).ToList();
-            var emlFiles = emails.Where(x => System.IO.Path.GetExtension(x).Equals(Constants.EML_FILE_EXTENSION)).ToList();
+            // Extension matching ignores case, so a file named with ".MSG" is checked as well.
+            var msgFiles = emails.Where(x => System.IO.Path.GetExtension(x).Equals(Constants.MSG_FILE_EXTENSION, StringComparison.OrdinalIgnoreCase)).ToList();
+            var emlFiles = emails.Where(x => System.IO.Path.GetExtension(x).Equals(Constants.EML_FILE_EXTENSION, StringComparison.OrdinalIgnoreCase)).ToList();
 
             messageIds.AddRange(GetMessageIdsForMsgFiles(msgFiles));
             messageIds.AddRange(GetMessageIdsForEmlFiles(emlFiles));

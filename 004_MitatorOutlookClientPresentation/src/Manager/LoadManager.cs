@@ -113,7 +113,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
             m_LoadCancellationTokenSource = new CancellationTokenSource();
             var failedUploads = new List<string>();
 
-            var emailFiles = files.Where(item => Path.GetExtension(item).Equals(Strings.FILE_EXTENSION_EMAIL) || Path.GetExtension(item).Equals(Strings.FILE_EXTENSION_MSGFILE)).ToList();
+            var emailFiles = files.Where(item => Path.GetExtension(item).Equals(Strings.FILE_EXTENSION_EMAIL, StringComparison.OrdinalIgnoreCase) || Path.GetExtension(item).Equals(Strings.FILE_EXTENSION_MSGFILE, StringComparison.OrdinalIgnoreCase)).ToList();
             var otherFiles = files.Except(emailFiles).ToList();
             try
             {

@@ -133,10 +133,9 @@ namespace Mitator.OutlookClient.Presentation.Manager
 
         public static bool ShowEditInWopi(List<NuxeoRepoItem> selectedItems, bool wopiEnabled)
         {
-            // Properties.FileContent is dereferenced unchecked, so this check expects every item
-            // to carry file content.
+            // A file document without file content has no online edit address.
             return IsSingleElement(selectedItems) && (HasPermission(selectedItems[0], Permission.Write) || HasPermission(selectedItems[0], Permission.ReadWrite)) &&
-                wopiEnabled && !selectedItems[0].IsFolder && selectedItems[0].IsFile && selectedItems[0].Properties.FileContent.Wopi != null && selectedItems[0].Title != Constants.NO_ACCESS && !selectedItems[0].IsAttachment;
+                wopiEnabled && !selectedItems[0].IsFolder && selectedItems[0].IsFile && selectedItems[0].Properties.FileContent?.Wopi != null && selectedItems[0].Title != Constants.NO_ACCESS && !selectedItems[0].IsAttachment;
         }
 
         public static bool ShowMetadata(List<NuxeoRepoItem> items)

@@ -159,9 +159,10 @@ namespace Mitator.OutlookClient.Presentation.Dialogs.Settings
             // move down or to the bottom.
             bool isEnabled = !Constants.PresentationConstants.ColumnIcon.Equals(m_selectedColumn.HeaderName, StringComparison.InvariantCultureIgnoreCase);
 
-            // The last column cannot move further down.
+            // The last column cannot move further down, nor can a selection that is no longer in
+            // the list, where IndexOf gives -1.
             if (isEnabled && ListViewSettings != null)
-                isEnabled = ListViewSettings.IndexOf(m_selectedColumn) < (ListViewSettings.Count - 1);
+                isEnabled = ListViewSettings.IndexOf(m_selectedColumn) >= 0 && ListViewSettings.IndexOf(m_selectedColumn) < (ListViewSettings.Count - 1);
 
             return isEnabled;
         }

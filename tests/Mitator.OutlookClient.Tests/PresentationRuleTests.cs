@@ -105,7 +105,7 @@ namespace Mitator.OutlookClient.Tests
         }
 
         [Fact]
-        public void ConnectionSettingsRefuseAnEmptyUserName()
+        public void SettingsRefuseAnEmptyUserName_AndMoveNoColumnOnceTheListIsReloaded()
         {
             var folder = Path.Combine(Path.GetTempPath(), "mitator-model-" + Guid.NewGuid().ToString("N"));
             var oldTemp = Environment.GetEnvironmentVariable("TEMP");
@@ -124,31 +124,15 @@ namespace Mitator.OutlookClient.Tests
 
                 model.Username = "alice";
                 Assert.False(model.HasErrors);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TEMP", oldTemp);
-                Directory.Delete(folder, true);
-            }
-        }
 
-        [Fact]
-        public void ViewSettingsMoveNoColumnOnceTheListIsReloaded()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "mitator-model-" + Guid.NewGuid().ToString("N"));
-            var oldTemp = Environment.GetEnvironmentVariable("TEMP");
-            Directory.CreateDirectory(folder);
-            Environment.SetEnvironmentVariable("TEMP", folder);
-            try
-            {
-                var model = new ViewSettingsModel();
-                model.SelectedColumn = model.ListViewSettings[1];
-                Assert.True(model.IsMoveDownEnabled);
+                var columns = new ViewSettingsModel();
+                columns.SelectedColumn = columns.ListViewSettings[1];
+                Assert.True(columns.IsMoveDownEnabled);
 
                 // Reopening the dialog, OK and Cancel reload the columns and keep the selection.
-                model.LoadProperties();
-                Assert.False(model.IsMoveDownEnabled);
-                Assert.False(model.IsMoveBottomEnabled);
+                columns.LoadProperties();
+                Assert.False(columns.IsMoveDownEnabled);
+                Assert.False(columns.IsMoveBottomEnabled);
             }
             finally
             {

@@ -158,8 +158,7 @@ namespace Mitator.OutlookClient.Common
 			{
 				var c = fileName[i];
 				// Each listed character becomes an underscore, so the length is unchanged.
-				var xc = Array.IndexOf(invalidChars, c) < 0 ? c : '_';
-				str.Append(xc);
+				str.Append(Array.IndexOf(invalidChars, c) < 0 ? c : '_');
 			}
 			return str.ToString();
 		}

@@ -23,7 +23,7 @@ namespace Mitator.OutlookClient.Common
 		/// </summary>
 		public static void Setup(LogLevel logLevel)
 		{
-			var logLevelConfig = (Hierarchy)LogManager.GetRepository();
+			var repository = (Hierarchy)LogManager.GetRepository();
 			var layout = new PatternLayout { ConversionPattern = Localization.Resources.Logger_ConversionPattern };
 			layout.ActivateOptions();
 			var roller = new RollingFileAppender
@@ -40,15 +40,15 @@ namespace Mitator.OutlookClient.Common
 			// Both the appender threshold and the root level are set so the chosen level applies
 			// at both filters.
 			roller.Threshold = logLevel.ToLog4NetLevel();
-			logLevelConfig.Root.AddAppender(roller);
+			repository.Root.AddAppender(roller);
 
 			var memory = new MemoryAppender();
 			memory.ActivateOptions();
 
-			logLevelConfig.Root.AddAppender(memory);
+			repository.Root.AddAppender(memory);
 
-			logLevelConfig.Root.Level = logLevel.ToLog4NetLevel();
-			logLevelConfig.Configured = true;
+			repository.Root.Level = logLevel.ToLog4NetLevel();
+			repository.Configured = true;
 		}
 
 		public static string GetLogFilePath()
@@ -61,12 +61,12 @@ namespace Mitator.OutlookClient.Common
 
 		public static void ChangeLogLevel(LogLevel logLevel)
 		{
-			var logLevelConfig = (Hierarchy)LogManager.GetRepository();
+			var repository = (Hierarchy)LogManager.GetRepository();
 
 			// Only the first rolling file appender is changed; this assumes Setup ran before.
-			var roller = logLevelConfig.Root.Appenders.OfType<RollingFileAppender>().FirstOrDefault();
+			var roller = repository.Root.Appenders.OfType<RollingFileAppender>().FirstOrDefault();
 			roller.Threshold = logLevel.ToLog4NetLevel();
-			logLevelConfig.Root.Level = logLevel.ToLog4NetLevel();
+			repository.Root.Level = logLevel.ToLog4NetLevel();
 		}
 
 		public static void Write(LogLevel logLevel, string message)

@@ -39,7 +39,6 @@ namespace Mitator.OutlookClient.Common.Constants
         /// Name of the environment variable that holds the settings folder.
         /// </summary>
         public const string TempPath = "TEMP";
-        public const string LokalenPfadZuDerArchitekturSetzen = SettingsDefaultSettingsFileName;
         public const string XmlVersion = "1.0";
         public const string StandardEncodingUtf8 = "utf-8";
         public const string UserSettingsConst = SettingsTagSettings;

@@ -96,12 +96,12 @@ namespace Mitator.OutlookClient.Common.Extensions
 
 		private static byte[] GetKey(int keyLengthInbytes)
 		{
-			return GetBytes(Encoding.ASCII.GetBytes(typeof(string).GUID.ToString(Resources.DefaultCulture)), keyLengthInbytes);
+			return GetBytes(Encoding.ASCII.GetBytes(typeof(string).GUID.ToString(Resources.GuidFormat)), keyLengthInbytes);
 		}
 
 		private static byte[] GetIv(int keyLengthInbytes)
 		{
-			return GetBytes(Encoding.ASCII.GetBytes(typeof(int).GUID.ToString(Resources.DefaultCulture)), keyLengthInbytes);
+			return GetBytes(Encoding.ASCII.GetBytes(typeof(int).GUID.ToString(Resources.GuidFormat)), keyLengthInbytes);
 		}
 
 		private static byte[] GetBytes(byte[] data, int keyLengthInbytes)

@@ -36,7 +36,7 @@ namespace Mitator.OutlookClient.Common.Localization
 		/// Guid format of the obfuscation key and IV; changing it makes stored passwords and tokens
 		/// unreadable.
 		/// </summary>
-		public const string DefaultCulture = "D";
+		public const string GuidFormat = "D";
 		public const string Error_DecryptText = "Text could not be decrypted: {0}";
 		public const string Error_EncryptText = "Text could not be encrypted: {0}";
 

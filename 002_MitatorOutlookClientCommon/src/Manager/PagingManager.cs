@@ -8,16 +8,14 @@ namespace Mitator.OutlookClient.Common.Manager
 
         public static long GetLastPageOffset(PagingParameters currentPagingParameters)
         {
-            long lastPageOffset = 0;
             if (currentPagingParameters == null)
             {
-                return lastPageOffset;
+                return 0;
             }
 
             // Offset of the first entry on the last page, e.g. 5 pages of 20 give 80; zero pages
             // give a negative offset.
-            lastPageOffset = (currentPagingParameters.NumberOfPages - 1) * currentPagingParameters.PageSize;
-            return lastPageOffset;
+            return (currentPagingParameters.NumberOfPages - 1) * currentPagingParameters.PageSize;
         }
 
         public static long GetNextPageOffset(PagingParameters currentPagingParameters)
@@ -26,10 +24,9 @@ namespace Mitator.OutlookClient.Common.Manager
             {
                 return 0;
             }
-            long numberOfEntriesToGetNextPage = currentPagingParameters.PageSize;
             // Unlike the other two methods, this one moves CurrentPageOffset on the passed object
             // as well as returning it.
-            return currentPagingParameters.CurrentPageOffset += numberOfEntriesToGetNextPage;
+            return currentPagingParameters.CurrentPageOffset += currentPagingParameters.PageSize;
         }
 
         public static long GetPreviousPageOffset(PagingParameters currentPagingParameters)

@@ -133,8 +133,7 @@ namespace Mitator.OutlookClient.Common.Messenger
         public void Unregister(Signal signal, object recipient)
         {
             var key = new SignalKey(signal, recipient);
-            object a;
-            _registeredActions.TryRemove(key, out a);
+            _registeredActions.TryRemove(key, out _);
         }
 
         private void RegisterAction(SignalKey key, object action)

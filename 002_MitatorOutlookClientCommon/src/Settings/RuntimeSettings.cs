@@ -196,12 +196,12 @@ namespace Mitator.OutlookClient.Common.Settings
             // A missing or non-numeric height or width falls back to 400.
             Addin_Height = GetIntSetting(AddinHeight, 400, node);
             Addin_Width = GetIntSetting(AddinWidth, 400, node);
-            string dockPose = GetSettingValue(node, DockPositionConst);
+            string dockPosition = GetSettingValue(node, DockPositionConst);
             // With no stored dock position the property keeps its current value; a stored but
             // unparsable value becomes msoCTPDockPositionRight.
-            if (!string.IsNullOrEmpty(dockPose))
+            if (!string.IsNullOrEmpty(dockPosition))
             {
-                DockPosition = (MsoCTPDockPosition)TypeConverter.ToEnum(typeof(MsoCTPDockPosition), dockPose, MsoCTPDockPosition.msoCTPDockPositionRight);
+                DockPosition = (MsoCTPDockPosition)TypeConverter.ToEnum(typeof(MsoCTPDockPosition), dockPosition, MsoCTPDockPosition.msoCTPDockPositionRight);
             }
             string logLevel = GetSettingValue(node, LogLevelConst);
             // Same rule as the dock position: an empty value leaves LogLevel unchanged, and an
@@ -372,13 +372,13 @@ namespace Mitator.OutlookClient.Common.Settings
                 return;
             }
 
-            var searchProfilesNode = settingsNode.SelectSingleNode(LastListViewSettingsConst);
-            if (searchProfilesNode == null)
+            var listViewSettingsNode = settingsNode.SelectSingleNode(LastListViewSettingsConst);
+            if (listViewSettingsNode == null)
             {
                 return;
             }
             // Columns are read from where Save writes them: Column elements under ColumnsUsed.
-            XmlNodeList subNodeColumns = searchProfilesNode.SelectNodes(ListViewSetting);
+            XmlNodeList subNodeColumns = listViewSettingsNode.SelectNodes(ListViewSetting);
             if (subNodeColumns == null || subNodeColumns.Count == 0)
             {
                 return;

@@ -52,16 +52,16 @@ namespace Mitator.OutlookClient.Common.Settings
             // path is returned even if it does not exist.
             var uriPath = new Uri(typeof(Logger).Assembly.CodeBase);
 
-            string settingsPathTemplate = Path.Combine(Path.GetDirectoryName(uriPath.LocalPath), LokalenPfadZuDerArchitekturSetzen);
+            string settingsPathTemplate = Path.Combine(Path.GetDirectoryName(uriPath.LocalPath), SettingsDefaultSettingsFileName);
 
             if (!File.Exists(settingsPathTemplate))
             {
-                settingsPathTemplate = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), LokalenPfadZuDerArchitekturSetzen);
+                settingsPathTemplate = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), SettingsDefaultSettingsFileName);
             }
 
             if (!File.Exists(settingsPathTemplate))
             {
-                settingsPathTemplate = Path.Combine(Environment.GetEnvironmentVariable(TempPath) ?? Path.GetTempPath(), LokalenPfadZuDerArchitekturSetzen);
+                settingsPathTemplate = Path.Combine(Environment.GetEnvironmentVariable(TempPath) ?? Path.GetTempPath(), SettingsDefaultSettingsFileName);
             }
 
             return settingsPathTemplate;
@@ -69,10 +69,10 @@ namespace Mitator.OutlookClient.Common.Settings
 
         public static string GetUserSettingsPath()
         {
-            Version currentVersinon = Assembly.GetExecutingAssembly().GetName().Version;
+            Version currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
             // The file name carries the three-part assembly version, so each build version has its
             // own file and older ones are picked up by migration.
-            string fileName = string.Format(XmlFileNameStructure, SettingsFileName, currentVersinon.ToString(3));
+            string fileName = string.Format(XmlFileNameStructure, SettingsFileName, currentVersion.ToString(3));
 
             // Falls back to the system temp folder when the environment variable is unset or
             // empty.

@@ -88,7 +88,7 @@ namespace Mitator.OutlookClient.Core.Repository
             request.AddJsonBody(content);
             // The server response is not read. A failed request only shows up if ExecuteRequest
             // reports it.
-            var response = ExecuteRequest(Connector.Instance.Connection, request);
+            ExecuteRequest(Connector.Instance.Connection, request);
         }
 
         public void CreateFolder(string foldername, NuxeoRepoItem targetContext)
@@ -100,7 +100,7 @@ namespace Mitator.OutlookClient.Core.Repository
             var content = JsonConvert.SerializeObject(documentRequest);
             request.AddJsonBody(content);
 
-            var response = ExecuteRequest(Connector.Instance.Connection, request);
+            ExecuteRequest(Connector.Instance.Connection, request);
         }
 
 
@@ -111,9 +111,9 @@ namespace Mitator.OutlookClient.Core.Repository
             request.AddJsonBody(BrokerUtils.SerializeWithoutNullProperties(documentRequest));
             // This header is set in addition to the JSON body, because the file-manager endpoint
             // expects that content type.
-            request.AddHeader(Resource.CONTENT_TYPE, Resource.CONTENT_TYPE_ATOTOM_SERVICE);
+            request.AddHeader(Resource.CONTENT_TYPE, Resource.CONTENT_TYPE_AUTOMATION);
 
-            var response = ExecuteRequest(Connector.Instance.Connection, request);
+            ExecuteRequest(Connector.Instance.Connection, request);
         }
 
         /// <param name="increment">Document's version increment token</param>
@@ -185,9 +185,9 @@ namespace Mitator.OutlookClient.Core.Repository
 
             if (sortParameters != null) BrokerUtils.AddSortParametersToRequest(sortParameters, request);
 
-            var respone = JsonConvert.DeserializeObject<ChildrenJsonResponse>(ExecuteRequest(Connector.Instance.Connection, request).Content);
-            ret.Children = respone.Entries.Select((item, index) => BrokerUtils.MapDocumentJsonResponseToNuxeoRepoItem(item)).ToList();
-            ret.PagingParameters = BrokerUtils.MapJsonPagingParametersToPagingParameters(respone);
+            var response = JsonConvert.DeserializeObject<ChildrenJsonResponse>(ExecuteRequest(Connector.Instance.Connection, request).Content);
+            ret.Children = response.Entries.Select((item, index) => BrokerUtils.MapDocumentJsonResponseToNuxeoRepoItem(item)).ToList();
+            ret.PagingParameters = BrokerUtils.MapJsonPagingParametersToPagingParameters(response);
 
             return ret;
         }
@@ -232,22 +232,21 @@ namespace Mitator.OutlookClient.Core.Repository
             if (messageIds == null || !messageIds.Any())
                 throw new ParametersException("at least one message id is required for fetching mails");
 
-            var messageIdBuilder = new System.Text.StringBuilder();
+            var placeholderBuilder = new System.Text.StringBuilder();
             foreach (var messageId in messageIds)
-                messageIdBuilder.Append(Resource.QUERY_PARAMETER_PLACEHOLDER).Append(Resource.SPECIAL_COMMA);
+                placeholderBuilder.Append(Resource.QUERY_PARAMETER_PLACEHOLDER).Append(Resource.SPECIAL_COMMA);
 
-            var msgIdsPart = messageIdBuilder.ToString();
+            var placeholders = placeholderBuilder.ToString();
             // Drop the separator appended after the last placeholder, so the list has commas only
             // between placeholders. For ids a and b the builder holds "?,?," and this leaves "?,?"
             // (with SPECIAL_COMMA as the comma); the ids themselves go as query parameters. Because
             // at least one id is required, the string always ends with a separator, so LastIndexOf
             // never returns -1 here.
-            msgIdsPart = msgIdsPart.Remove(msgIdsPart.LastIndexOf(Resource.SPECIAL_COMMA));
-            var fetchMetadataPart = Resource.FETCH_MESSAGE_BLOB_REQUEST;
+            placeholders = placeholders.Remove(placeholders.LastIndexOf(Resource.SPECIAL_COMMA));
 
             // The placeholder list and the blob-fetch part are put into the service template, which
             // is sent as a single query parameter, followed by one query parameter for each id.
-            var serviceStr = string.Format(Resource.TEMPLATE_MESSAGE_RETRIEVAL_SERVICES, msgIdsPart, fetchMetadataPart);
+            var serviceStr = string.Format(Resource.TEMPLATE_MESSAGE_RETRIEVAL_SERVICES, placeholders, Resource.FETCH_MESSAGE_BLOB_REQUEST);
             var request = new RestSharp.RestRequest(Resource.FETCH_MAIL_URL, Method.GET);
             request.AddHeader(Resource.PROPERTIES, Resource.CST_PROPERTIES);
             if (pagingParameters != null)

@@ -48,7 +48,7 @@ namespace Mitator.OutlookClient.Core.Repository
         // Headers
         internal const string CONTENT_TYPE = "Content-Type";
         internal const string CONTENT_TYPE_NXQL_SEARCH = "application/json";
-        internal const string CONTENT_TYPE_ATOTOM_SERVICE = "application/json+nxrequest";
+        internal const string CONTENT_TYPE_AUTOMATION = "application/json+nxrequest";
         internal const string ENRICHERS = "enrichers-document";
         internal const string ENRICHER_DEFAULT = "permissions,subtypes,favorites";
         internal const string ENRICHER_DOCUMENTSTATE = "permissions,subtypes,favorites";

@@ -18,9 +18,9 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
         internal const string parentPath = "currentDocument";
         internal const string fileManagerImport = "api/v1/automation/FileManager.Import";
         internal const string fileManagerBulkDownload = "api/v1/automation/Blob.BulkDownload";
-        internal const string fileContent = "application/octet-stream";
+        internal const string octetStreamContentType = "application/octet-stream";
         internal const string xAllowBatchUpload = "X-Batch-Upload";
-        internal const string yes = "true";
+        internal const string xAllowBatchUploadValue = "true";
         internal const string xAllowFolderUpload = "X-Folder-Upload";
         internal const string xAllowFolderUploadValue = "true";
         internal const string extractAttachmentsFromEmails = "X-Extract-Attachments";
@@ -30,13 +30,12 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
         internal const string childrenRequest = "api/v1/search/pp/document_content/execute";
         internal const string idParameter = "queryParams";
         internal const string favoritesRequest = "api/v1/search/pp/default_content_collection/execute";
-        internal const string userWorkspaceId = "queryParams";
         internal const string pageOffset = "offset";
         internal const string pageSize = "pageSize";
 
         // NXQL queries
         internal const string rootRequest = "api/v1/query";
-        internal const string defaultDomain = "query";
+        internal const string queryParameter = "query";
         internal const string rootDocument = "SELECT * FROM Domain WHERE ecm:isTrashed = 0";
         // {0} = uid of the live document
         internal const string versionsByIdQuery = "SELECT * FROM Document WHERE ecm:versionVersionableId = '{0}' AND ecm:isVersion = 1";
@@ -45,7 +44,7 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
 
         // Headers
         internal const string contentType = "Content-Type";
-        internal const string jsonProperty = "application/json";
+        internal const string jsonContentType = "application/json";
         internal const string enricher = "enrichers-document";
         internal const string documentEnricher = "permissions,subtypes,favorites";
         internal const string enricherFavorites = "permissions,subtypes,favorites";
@@ -75,9 +74,4 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
             internal const string ERROR_MESSAGE_NUM_IT_ENTRIES = "Expected one entry for the document, found {0}.";
         }
     }
-}
-
-// BrokerUtils.cs imports this namespace; it holds nothing.
-namespace Resources
-{
 }

@@ -16,7 +16,6 @@ using Mitator.OutlookClient.Core.Repository.DTO.Responses;
 using DocumentJsonRequest = Mitator.OutlookClient.Core.Repository.DTO.Requests.DocumentJsonRequest;
 using OperationJsonRequest = Mitator.OutlookClient.Core.Repository.DTO.Requests.OperationJsonRequest;
 using PropertiesJsonRequest = Mitator.OutlookClient.Core.Repository.DTO.Requests.PropertiesJsonRequest;
-using Resources;
 
 namespace Mitator.OutlookClient.Core.Repository.Utils
 {
@@ -102,10 +101,9 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
                 return;
             }
 
-            var propertyClass = new PropertiesJsonResponse();
             // GetProperty is case-sensitive, so SortColumn must match the C# property name
             // exactly, for example "Title" and not "title".
-            var propertyInfo = propertyClass.GetType().GetProperty(sortParameters.SortColumn);
+            var propertyInfo = typeof(PropertiesJsonResponse).GetProperty(sortParameters.SortColumn);
 
             if (propertyInfo == null)
             {
@@ -247,8 +245,8 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
 
             request.AddJsonBody(SerializeWithoutNullProperties(jsonRequest));
 
-            request.AddFile(Path.GetFileName(file), file, fileContent);
-            request.AddHeader(xAllowBatchUpload, yes);
+            request.AddFile(Path.GetFileName(file), file, octetStreamContentType);
+            request.AddHeader(xAllowBatchUpload, xAllowBatchUploadValue);
             request.AddHeader(xAllowFolderUpload, xAllowFolderUploadValue);
             request.AddHeader(extractAttachmentsFromEmails, extractAttachments.ToString());
 
@@ -280,7 +278,7 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
             RestRequest request = new RestRequest(childrenRequest);
 
             request.AddQueryParameter(idParameter, uId);
-            request.AddHeader(contentType, jsonProperty);
+            request.AddHeader(contentType, jsonContentType);
             request.AddHeader(enricher, documentEnricher);
             request.AddHeader(contextParameters, Utils.contextParameters);
 
@@ -304,8 +302,8 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
         {
             RestRequest request = new RestRequest(favoritesRequest);
 
-            request.AddQueryParameter(userWorkspaceId, uId);
-            request.AddHeader(contentType, jsonProperty);
+            request.AddQueryParameter(idParameter, uId);
+            request.AddHeader(contentType, jsonContentType);
             request.AddHeader(enricher, enricherFavorites);
             request.AddHeader(contextParameters, Utils.contextParameters);
 
@@ -345,7 +343,7 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
         {
             RestRequest request = new RestRequest(rootRequest);
 
-            request.AddQueryParameter(defaultDomain, rootDocument);
+            request.AddQueryParameter(queryParameter, rootDocument);
 
             return request;
         }
@@ -371,7 +369,7 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
 
             request.AddQueryParameter(Utils.sortColumn, dcCreated);
             request.AddQueryParameter(Utils.sortOrder, descending);
-            request.AddQueryParameter(defaultDomain, version);
+            request.AddQueryParameter(queryParameter, version);
 
             return request;
         }
@@ -489,7 +487,7 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
             };
         }
 
-        public static OperationJsonRequest MapEditDocumentToUpdateDocumentGeneratedRequest(string newName,
+        public static OperationJsonRequest MapEditDocumentToUpdateDocumentGeneratedRequest(string newTitle,
             string newDescription, NuxeoRepoItem item)
 
         {
@@ -502,19 +500,17 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
                     : newDescription.Replace(Environment.NewLine,
                         lineBreak); //Replace possible new line (carriage return + line feed) with line breaks
 
-            var documentRequest = new OperationJsonRequest()
+            return new OperationJsonRequest()
             {
                 Params = new global::Mitator.OutlookClient.Core.Repository.DTO.Requests.Params()
                 {
-                    // The name and description are inserted into the template without escaping, so
+                    // The title and description are inserted into the template without escaping, so
                     // any characters in them that the template treats as special go through
                     // unchanged.
-                    Properties = String.Format(updateDocument, newName, descriptionValue)
+                    Properties = String.Format(updateDocument, newTitle, descriptionValue)
                 },
                 Input = String.Format(documentById, item.Uid)
             };
-
-            return documentRequest;
         }
 
         /// <summary>
@@ -595,7 +591,7 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
         public static DocumentJsonRequest MapUpdateFileAttachmentsToDocumentJsonRequest(NuxeoRepoItem item,
             List<NuxeoRepoItem.CreateAttachment> attachments)
         {
-            var request = new DocumentJsonRequest()
+            return new DocumentJsonRequest()
             {
                 EntityType = item.EntityType,
                 Uid = item.Uid,
@@ -605,8 +601,6 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
                     Attachments = MapCreateAttachmentsToAttachmentsJsonRequest(item, attachments)
                 }
             };
-
-            return request;
         }
 
         /// <summary>
@@ -616,7 +610,7 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
         public static DocumentJsonRequest MapUpdateFileDocumentToDocumentJsonRequest(NuxeoRepoItem item, string batchId,
             int i)
         {
-            var request = new DocumentJsonRequest()
+            return new DocumentJsonRequest()
             {
                 EntityType = item.EntityType,
                 Uid = item.Uid,
@@ -629,8 +623,6 @@ namespace Mitator.OutlookClient.Core.Repository.Utils
                     }
                 }
             };
-
-            return request;
         }
 
         public static NuxeoRepoItem.WopiParameters MapWopiParameters(WopiJsonResponse wopiJsonResponse)

@@ -447,12 +447,12 @@ namespace Mitator.OutlookClient.Integration
 
         public void OpenInBrowser(string host, NuxeoRepoItem item)
         {
-            var downloadUrl = this.BuildBrowserUrl(host, item);
+            var browserUrl = this.BuildBrowserUrl(host, item);
             new System.Diagnostics.Process
                     {
                         StartInfo =
                         {
-                            FileName = downloadUrl
+                            FileName = browserUrl
                         }
                     }.Start();
         }
@@ -466,12 +466,12 @@ namespace Mitator.OutlookClient.Integration
 
             // The link is built from the file's blob data and the user id. See BuildNuxeoDriveLink
             // for what that data must contain.
-            var downloadUrl = this.BuildNuxeoDriveLink(item, userId);
+            var driveLink = this.BuildNuxeoDriveLink(item, userId);
             new System.Diagnostics.Process
             {
                 StartInfo =
                 {
-                    FileName = downloadUrl
+                    FileName = driveLink
                 }
             }.Start();
         }
@@ -666,8 +666,7 @@ namespace Mitator.OutlookClient.Integration
 
         internal string CreateUniqueTempPath(string fileName)
         {
-            var file = fileName;
-            file = Path.Combine(Path.GetTempPath(), file);
+            var file = Path.Combine(Path.GetTempPath(), fileName);
             // GetNextFileName picks a name that is not yet taken in the temp folder.
             return FileUtil.GetNextFileName(file);
         }
@@ -687,7 +686,6 @@ namespace Mitator.OutlookClient.Integration
             {
                 cancellationTokenSource?.Token.ThrowIfCancellationRequested();
 
-                var statusMessage = string.Empty;
                 // Folders and other non-file items are logged and skipped here. Callers route them
                 // to DownloadFolderArchive.
                 if (!item.IsFile)
@@ -700,7 +698,7 @@ namespace Mitator.OutlookClient.Integration
                     return null;
                 }
 
-                statusMessage = string.Format(statusMessageTemplate, item.Title)
+                var statusMessage = string.Format(statusMessageTemplate, item.Title)
                                 + TextResources.StringTable.GetCachedString23()
                                 + FileUtil.FileLengthToText(item.Properties.FileContent.Length)
                                 + TextResources.StringTable.GetCachedString24();

@@ -195,10 +195,9 @@ namespace Mitator.OutlookClient.Presentation
                 return;
 
             var currentPosition = e.GetPosition(sender as IInputElement);
-            NuxeoRepoItem dropTarget = null;
 
-            var x = GetTrackedUIElement<ListViewItem>(sender as UIElement, currentPosition);
-            dropTarget = x?.DataContext as NuxeoRepoItem;
+            var listViewItem = GetTrackedUIElement<ListViewItem>(sender as UIElement, currentPosition);
+            var dropTarget = listViewItem?.DataContext as NuxeoRepoItem;
 
             // Outside any row, the drop goes to the current context. The target is kept because
             // ListView_Drop uses the last value computed here instead of hit testing again.
@@ -231,9 +230,8 @@ namespace Mitator.OutlookClient.Presentation
             if (listViewItem?.Content == null)
                 return;
 
-            var item = listViewItem.Content as NuxeoRepoItem;
             // Items of the root folder type ignore double-clicks.
-            if (!(item is NuxeoRepoItem nuxeoItem) || nuxeoItem.Type == R.RootFolder)
+            if (!(listViewItem.Content is NuxeoRepoItem nuxeoItem) || nuxeoItem.Type == R.RootFolder)
                 return;
 
             CallDefaultCommand(viewModel, nuxeoItem);
@@ -278,8 +276,8 @@ namespace Mitator.OutlookClient.Presentation
                     return;
 
                 // Cast throws if any selected entry is not a NuxeoRepoItem.
-                var selectedItem = listView.SelectedItems.Cast<NuxeoRepoItem>().ToList();
-                viewModel.RegisterDragStart(element, e.GetPosition(element), Keyboard.Modifiers, selectedItem);
+                var selectedItems = listView.SelectedItems.Cast<NuxeoRepoItem>().ToList();
+                viewModel.RegisterDragStart(element, e.GetPosition(element), Keyboard.Modifiers, selectedItems);
             }
         }
 
@@ -647,14 +645,14 @@ namespace Mitator.OutlookClient.Presentation
             RuntimeSettings.Instance.Save();
         }
 
-        private void WriteSortOrderToSettings(string text, System.Windows.Forms.SortOrder order)
+        private void WriteSortOrderToSettings(string headerName, System.Windows.Forms.SortOrder order)
         {
             var currentSettings = ListViewColumnSettingsParser.GetCurrentListViewSettingsInOrder();
 
             if (currentSettings == null || !currentSettings.Settings.Any())
                 return;
 
-            var relevantSetting = currentSettings.Settings.FirstOrDefault(x => x.HeaderName == text);
+            var relevantSetting = currentSettings.Settings.FirstOrDefault(x => x.HeaderName == headerName);
             if (relevantSetting == null)
                 return;
 

@@ -1,4 +1,5 @@
 using Mitator.OutlookClient.Common;
+using Mitator.OutlookClient.Common.Constants;
 using Mitator.OutlookClient.Common.DTO;
 using Mitator.OutlookClient.Common.Enum;
 using Mitator.OutlookClient.Common.Exceptions;
@@ -402,7 +403,7 @@ namespace Mitator.OutlookClient.Presentation
             }
             catch (Exception e)
             {
-                HandleException(e, string.Format(Strings.NuxeoPanelViewModel__Error_GetData, dropTarget), () => DropBufferData(buffer, dropTarget));
+                HandleException(e, string.Format(Strings.NuxeoPanelViewModel_Error_GetData, dropTarget), () => DropBufferData(buffer, dropTarget));
             }
         }
 
@@ -418,7 +419,7 @@ namespace Mitator.OutlookClient.Presentation
                 // For the home and favourites views the breadcrumb is just the real root, found as
                 // the parent of the first root child. With no root children it falls through to
                 // the normal breadcrumb call.
-                if (m_currentContext.Type == Strings.HOME || m_currentContext.Type == Strings.FAVORITS)
+                if (m_currentContext.Type == Strings.HOME || m_currentContext.Type == Strings.FAVORITES)
                 {
                     List<NuxeoRepoItem> rootChildren = m_documentIntegrator.GetRootChildren().Children;
                     if (rootChildren.Any() && rootChildren.FirstOrDefault() != null)
@@ -530,16 +531,15 @@ namespace Mitator.OutlookClient.Presentation
         public void ToggleListItem(NuxeoRepoItem nuxeoRepoItem, bool expand)
         {
             int index = Items.IndexOf(nuxeoRepoItem);
-            // Returns without change when the item is not in Items or has no attachments. The
-            // attachment list is cast to List<object>, so any other runtime type throws here.
-            if (index < 0 || nuxeoRepoItem.Properties.Attachments == null || !((List<object>)nuxeoRepoItem.Properties.Attachments).Any())
+            // Returns without change when the item is not in Items or has no attachments.
+            if (index < 0 || nuxeoRepoItem.Properties.Attachments == null || !nuxeoRepoItem.Properties.Attachments.Any())
             {
                 return;
             }
 
             if (expand)
             {
-                foreach (dynamic attachment in (List<object>)nuxeoRepoItem.Properties.Attachments)
+                foreach (dynamic attachment in nuxeoRepoItem.Properties.Attachments)
                 {
                     index++;
 
@@ -575,7 +575,7 @@ namespace Mitator.OutlookClient.Presentation
                 // Collapsing removes as many rows below the item as it has attachments. For an
                 // item at index 4 with 3 attachments, rows 5, 6 and 7 are removed. This is only
                 // correct if the item was expanded before.
-                for (int i = 0; i < ((List<object>)nuxeoRepoItem.Properties.Attachments).Count; i++)
+                for (int i = 0; i < nuxeoRepoItem.Properties.Attachments.Count; i++)
                 {
                     Items.RemoveAt(index + 1);
                 }
@@ -686,15 +686,15 @@ namespace Mitator.OutlookClient.Presentation
             // so menu checks work on it.
             if (!string.IsNullOrEmpty(nuxeoRepoItem.ParentRef) && nuxeoRepoItem.ParentRef != Strings.PATH_SEP)
             {
-                NuxeoRepoItem current = await Task.Run(() => m_documentIntegrator.GetItemForUid(nuxeoRepoItem.ParentRef));
+                NuxeoRepoItem parentItem = await Task.Run(() => m_documentIntegrator.GetItemForUid(nuxeoRepoItem.ParentRef));
 
                 NuxeoRepoItem parent = new NuxeoRepoItem
                 {
                     Title = Strings.PARENTFOLDER,
                     Uid = nuxeoRepoItem.ParentRef,
-                    Facets = current.Facets,
-                    Permission = current.Permission,
-                    SubTypes = current.SubTypes
+                    Facets = parentItem.Facets,
+                    Permission = parentItem.Permission,
+                    SubTypes = parentItem.SubTypes
                 };
 
                 children.Insert(0, parent);
@@ -1016,7 +1016,7 @@ namespace Mitator.OutlookClient.Presentation
 
         private void ConnectionReload()
         {
-            Logger.Write(LogLevel.Debug, Strings.NuxeoPaneViewlModel_Notification_SettingsUpdated);
+            Logger.Write(LogLevel.Debug, Strings.NuxeoPanelViewModel_Notification_SettingsUpdated);
 
             try
             {
@@ -1088,7 +1088,7 @@ namespace Mitator.OutlookClient.Presentation
                 await Task.Run(() => m_documentIntegrator.CreateNewVersion(targetItems[0], createNewVersionViewModel.SelectedOption));
 
                 // One second delay before reloading, as with the other server writes.
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
 
                 await ThisAddinPresentation.Dispatcher.BeginInvoke(new Action(() => ReloadCurrentContext()));
             }
@@ -1111,9 +1111,9 @@ namespace Mitator.OutlookClient.Presentation
             );
         }
 
-        private async void DownloadFile(List<NuxeoRepoItem> SelectedItems)
+        private async void DownloadFile(List<NuxeoRepoItem> selectedItems)
         {
-            if (!MenuVisibilityManager.ShowDownloadFile(() => ListViewUtil.GetValidItemsForOperation(SelectedItems, m_currentContext)))
+            if (!MenuVisibilityManager.ShowDownloadFile(() => ListViewUtil.GetValidItemsForOperation(selectedItems, m_currentContext)))
             {
                 return;
             }
@@ -1123,7 +1123,7 @@ namespace Mitator.OutlookClient.Presentation
             string targetFolder = string.Empty;
 
             List<NuxeoRepoItem> filteredForParentFolder = new List<NuxeoRepoItem>();
-            filteredForParentFolder.AddRange(SelectedItems);
+            filteredForParentFolder.AddRange(selectedItems);
             // The PARENTFOLDER placeholder is never downloaded. If only it was selected, nothing
             // happens.
             filteredForParentFolder.RemoveAll(item => item.Title == Strings.PARENTFOLDER);
@@ -1350,7 +1350,7 @@ namespace Mitator.OutlookClient.Presentation
 
                     // The one second wait before reloading gives the server time so the reload
                     // sees the change. The other commands wait the same way.
-                    await Task.Run(() => Thread.Sleep(1000));
+                    await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
 
                     // A move always reloads, because items leave the shown list. A copy reloads
                     // only when it went into the folder on screen.
@@ -1677,7 +1677,7 @@ namespace Mitator.OutlookClient.Presentation
                 IsLoadInProgress = true;
                 Logger.Write(LogLevel.Debug, string.Format(Strings.NuxeoPanelViewModel_Verbose_DropOn_ReplaceFile, dropTarget.Title, fileName));
                 await Task.Run(() => m_documentIntegrator.ReplaceFile(dropTarget, fileName));
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
                 IsLoadInProgress = false;
             }
             catch (Exception ex)
@@ -1779,9 +1779,9 @@ namespace Mitator.OutlookClient.Presentation
             }
         }
 
-        internal void RemoveDeletedItemsFromClipboard(List<NuxeoRepoItem> itemsToDelete, List<NuxeoRepoItem> notDeletedItems, RelocateParameters relocateParamters)
+        internal void RemoveDeletedItemsFromClipboard(List<NuxeoRepoItem> itemsToDelete, List<NuxeoRepoItem> notDeletedItems, RelocateParameters relocateParameters)
         {
-            if (!itemsToDelete.Any() || relocateParamters == null || relocateParamters.Items == null || !relocateParamters.Items.Any())
+            if (!itemsToDelete.Any() || relocateParameters == null || relocateParameters.Items == null || !relocateParameters.Items.Any())
             {
                 return;
             }
@@ -1790,7 +1790,7 @@ namespace Mitator.OutlookClient.Presentation
             // (matched by UID) stay so they can still be pasted.
             foreach (var item in itemsToDelete.Where(x => !notDeletedItems.Any(y => x.Uid == y.Uid)).ToList())
             {
-                relocateParamters.Items.RemoveAll(x => x.Uid == item.Uid);
+                relocateParameters.Items.RemoveAll(x => x.Uid == item.Uid);
             }
         }
 
@@ -1826,7 +1826,7 @@ namespace Mitator.OutlookClient.Presentation
 
                 await UploadFiles(SelectedItems[0], () => DisableProgressBarAndReloadContent(m_currentContext), attachments, true);
 
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
             }
             catch (Exception ex)
             {
@@ -1850,7 +1850,7 @@ namespace Mitator.OutlookClient.Presentation
             {
                 await Task.Run(() => m_documentIntegrator.AddToFavorites(SelectedItems[0]));
 
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
             }
             catch (Exception ex)
             {
@@ -1937,7 +1937,7 @@ namespace Mitator.OutlookClient.Presentation
                 await Task.Run(() => m_documentIntegrator.CreateFolder(nameInputViewModel.Foldername, m_currentContext));
 
                 // Wartezeit für ASync-Prozesse einbauen => Betrifft das Aktualisieren des Folders.
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
 
                 // Element nachladen
                 await ThisAddinPresentation.Dispatcher.BeginInvoke(new Action(() => { ReloadCurrentContext(); }));
@@ -2003,7 +2003,7 @@ namespace Mitator.OutlookClient.Presentation
             {
                 List<NuxeoRepoItem> notDeletedItems = await Task.Run(() => m_documentIntegrator.DeleteItems(itemsToDelete));
 
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
 
                 if (notDeletedItems.Any())
                 {
@@ -2066,7 +2066,7 @@ namespace Mitator.OutlookClient.Presentation
 
                 await Task.Run(() => m_documentIntegrator.EditDocument(repoItem, editDocumentInputViewModel.Name, editDocumentInputViewModel.Description));
 
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
             }
             catch (Exception ex)
             {
@@ -2225,7 +2225,7 @@ namespace Mitator.OutlookClient.Presentation
 
                 HandleNotificationForRelocatedItems(relocatedItems, m_relocateParameters);
 
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
 
                 // Same rule as for a drop: a move always reloads, a copy only when pasted into the
                 // folder on screen.
@@ -2298,7 +2298,7 @@ namespace Mitator.OutlookClient.Presentation
             {
                 await Task.Run(() => m_documentIntegrator.RemoveFromFavorites(SelectedItems[0]));
 
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
             }
             catch (Exception ex)
             {
@@ -2344,7 +2344,7 @@ namespace Mitator.OutlookClient.Presentation
             {
                 await Task.Run(() => m_documentIntegrator.ReplaceFile(SelectedItems[0], selectedFile));
 
-                await Task.Run(() => Thread.Sleep(1000));
+                await Task.Run(() => Thread.Sleep(GeneralConstants.IndexingWaitTimeInMilliseconds));
             }
             catch (Exception ex)
             {
@@ -2376,7 +2376,7 @@ namespace Mitator.OutlookClient.Presentation
 
             // This token source is local and is never cancelled here, so this download is not
             // stopped by CancelLoadCommand.
-            CancellationTokenSource m_LoadCancellationTokenSource = new CancellationTokenSource();
+            CancellationTokenSource loadCancellationTokenSource = new CancellationTokenSource();
 
             IsLoadInProgress = true;
 
@@ -2385,7 +2385,7 @@ namespace Mitator.OutlookClient.Presentation
                 List<Tuple<NuxeoRepoItem, string>> itemFilePathMapping =
                    await Task.Run(
                        () =>
-                          m_documentIntegrator.DownloadItemAndReturnPath(ListViewUtil.GetValidItemsForOperation(SelectedItems, m_currentContext), progress, m_LoadCancellationTokenSource));
+                          m_documentIntegrator.DownloadItemAndReturnPath(ListViewUtil.GetValidItemsForOperation(SelectedItems, m_currentContext), progress, loadCancellationTokenSource));
 
                 IEnumerable<Tuple<NuxeoRepoItem, string>> notDownloadedItems =
                    itemFilePathMapping.Where(x => string.IsNullOrEmpty(x.Item2));

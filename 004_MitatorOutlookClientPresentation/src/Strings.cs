@@ -39,7 +39,7 @@ namespace Mitator.OutlookClient.Presentation
         public const string PATH_SEP = GeneralConstants.RootParentRef;
         public const string PAGE = GeneralConstants.TypeLoadingItem;
         public const string HOME = GeneralConstants.TypeRoot;
-        public const string FAVORITS = "Favorites";
+        public const string FAVORITES = "Favorites";
         public const string SPACE = " ";
         public const string COPY = "copy";
         public const string MOVE = "move";
@@ -79,7 +79,7 @@ namespace Mitator.OutlookClient.Presentation
 
         #region connection and transfers
 
-        public const string Deactive = "not connected";
+        public const string NotConnected = "not connected";
         public const string Logger_Nuxeo_Trying_Connection_basic = "Connecting with user name and password.";
         public const string Logger_Nuxeo_Trying_Connection_oauth2 = "Connecting with OAuth2.";
         public const string Logger_Nuxeo_Connection_Error = "Connecting to the repository failed.";
@@ -106,9 +106,9 @@ namespace Mitator.OutlookClient.Presentation
         public const string Error_ConnectToServer = "Connecting to the server failed.";
         public const string Error_GetFolderItem = "Loading the folder {0} failed.";
         public const string CreateNewVersion_Exception = "Creating a new version of {0} ({1}) failed.";
-        public const string NuxeoPaneViewlModel_Notification_SettingsUpdated = "Settings updated; reconnecting.";
+        public const string NuxeoPanelViewModel_Notification_SettingsUpdated = "Settings updated; reconnecting.";
 
-        public const string NuxeoPanelViewModel__Error_GetData = "Handling the drop on {0} failed.";
+        public const string NuxeoPanelViewModel_Error_GetData = "Handling the drop on {0} failed.";
         public const string NuxeoPanelViewModel_Error_AddAttachment = "Adding attachments to {0} ({1}) failed.";
         public const string NuxeoPanelViewModel_Error_AddToFavorites = "Adding {0} ({1}) to the favorites failed.";
         public const string NuxeoPanelViewModel_Error_CreateFolder = "Creating the folder {0} failed.";

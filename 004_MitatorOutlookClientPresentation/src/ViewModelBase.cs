@@ -57,21 +57,21 @@ namespace Mitator.OutlookClient.Presentation
         /// </summary>
         public bool? ShowDialog<T>(string windowTitle) where T : Window
         {
-            var temp = Activator.CreateInstance<T>();
-            temp.DataContext = this;
-            temp.Title = windowTitle;
+            var window = Activator.CreateInstance<T>();
+            window.DataContext = this;
+            window.Title = windowTitle;
             // Throws if the host application or its active window is unavailable, for example when
             // Initialize was not called.
             var outlookWindowHandle = new OfficeWin32Window(ThisAddinPresentation.Application.ActiveWindow()).Handle;
             
             // The owner is set via the native handle because the mail window is not a WPF window;
             // EnsureHandle creates the handle before ShowDialog.
-            new WindowInteropHelper(temp)
+            new WindowInteropHelper(window)
             {
                 Owner = outlookWindowHandle
             }.EnsureHandle();
 
-            return temp.ShowDialog();
+            return window.ShowDialog();
         }
 
         #endregion // Public methods

@@ -181,7 +181,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
         {
             // The dropdown lists only items without a button; the root also drops out because the
             // root button carries it as CommandParameter.
-            List<NuxeoRepoItem> visibleFolders = new List<NuxeoRepoItem>(NavigationItems);
+            List<NuxeoRepoItem> hiddenFolders = new List<NuxeoRepoItem>(NavigationItems);
 
             foreach (var child in pnlPath.Children)
             {
@@ -192,17 +192,17 @@ namespace Mitator.OutlookClient.Presentation.Controls
                     NuxeoRepoItem folder = button.CommandParameter as NuxeoRepoItem;
 
                     if (folder != null)
-                        visibleFolders.Remove(folder);
+                        hiddenFolders.Remove(folder);
                 }
             }
 
             // Reversed so the nearest parent folder comes first.
-            visibleFolders.Reverse();
+            hiddenFolders.Reverse();
 
             BreadcrumbDropdown breadcrumbDropdown = new BreadcrumbDropdown
             {
                 NavigateCommand = NavigateToCommand,
-                FoldersSource = visibleFolders
+                FoldersSource = hiddenFolders
             };
 
             m_popup.PlacementTarget = btnList;

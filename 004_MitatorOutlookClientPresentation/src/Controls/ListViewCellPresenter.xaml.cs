@@ -140,14 +140,14 @@ namespace Mitator.OutlookClient.Presentation.Controls
             // where Remove would throw. For example, {"a","b"} gives "a;b".
             if (arrayValue != null && arrayValue.Any())
             {
-                StringBuilder result_ = new StringBuilder();
-                foreach (string value_ in arrayValue)
+                StringBuilder joinedValues = new StringBuilder();
+                foreach (string entry in arrayValue)
                 {
-                    result_.Append(value_).Append(";");
+                    joinedValues.Append(entry).Append(";");
                 }
 
-                result_.Remove(result_.Length - 1, 1);
-                return result_.ToString();
+                joinedValues.Remove(joinedValues.Length - 1, 1);
+                return joinedValues.ToString();
             }
 
             return result;

@@ -92,7 +92,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
                 this.m_clickTimer = new DispatcherTimer(
                      TimeSpan.FromMilliseconds(200),
                      DispatcherPriority.Input,
-                     this.OnTimerEllapsed,
+                     this.OnTimerElapsed,
                      this.Dispatcher);
 
                 this.m_clickTimer.Stop();
@@ -104,7 +104,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
         /// a press at 10000 and a 500 ms double-click time, the polls at 10200 and 10400 may
         /// synthesize the click, and the one at 10600 gives up.
         /// </summary>
-        private void OnTimerEllapsed(object sender, EventArgs args)
+        private void OnTimerElapsed(object sender, EventArgs args)
         {
             int curTime = Environment.TickCount;
 

@@ -65,19 +65,19 @@ namespace Mitator.OutlookClient.Presentation.Controls
 		/// </summary>
 		private void FilterChecked(object sender, RoutedEventArgs e)
 		{
-			MenuItem MenuItem = sender as MenuItem;
+			MenuItem menuItem = sender as MenuItem;
 
-			if (MenuItem == null)
+			if (menuItem == null)
 				return;
 
-			ContextMenu MI = MenuItem.Parent as ContextMenu;
+			ContextMenu contextMenu = menuItem.Parent as ContextMenu;
 
-			if (MI == null)
+			if (contextMenu == null)
 				return;
 
 			// The cast assumes every item in the menu is a MenuItem. Another item type would throw
 			// here.
-			var tags = MI.Items.Cast<MenuItem>()
+			var tags = contextMenu.Items.Cast<MenuItem>()
 							   .Where(x => x.IsChecked)
 							   .Select(y => y.Tag)
 							   .ToList();
@@ -87,8 +87,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
 			{
 				// Each Tag is a number string from the markup ("0", "1", "2") cast directly to the
 				// enum. A new menu item needs a Tag that matches an enum value.
-				DefaultSearchFilter dsf = (DefaultSearchFilter)Convert.ToInt32(tag);
-				filters.Add(dsf);
+				filters.Add((DefaultSearchFilter)Convert.ToInt32(tag));
 			}
 
 			// SelectedDefaultFilters is updated before the event is raised, so handlers can read

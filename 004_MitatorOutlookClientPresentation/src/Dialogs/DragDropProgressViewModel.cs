@@ -86,9 +86,9 @@ namespace Mitator.OutlookClient.Presentation.Dialogs
             // Progress<T> posts callbacks to the synchronization context current when it is
             // created. The counter and LoadProgress are therefore updated there, not on the
             // Task.Run thread.
-            var progress = new Progress<string>(@file =>
+            var progress = new Progress<string>(statusMessage =>
             {
-                var progressText = $"{counter}/{downloadableItemcount}: {@file}";
+                var progressText = $"{counter}/{downloadableItemcount}: {statusMessage}";
                 LoadProgress += progressText + "..." + Environment.NewLine;
                 counter++;
             });

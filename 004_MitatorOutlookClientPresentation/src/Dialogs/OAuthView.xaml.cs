@@ -90,7 +90,7 @@ namespace Mitator.OutlookClient.Presentation.Dialogs
             // ResetCookies is set.
             if (m_ViewModel.ResetCookies)
             { 
-                WinInetHelper.SupressCookiePersist();
+                WinInetHelper.SuppressCookiePersist();
             }
 
             // GetOAuthUri returns null when the hostname or client id is empty; there is then

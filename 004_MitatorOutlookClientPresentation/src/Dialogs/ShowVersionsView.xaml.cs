@@ -148,8 +148,8 @@ namespace Mitator.OutlookClient.Presentation.Dialogs
                 var grid = CreateGrid(maxRows);
 
                 // Shown as major.minor; for example, MajorVersion 2 and MinorVersion 3 give "2.3".
-                var version2 = $"{version.Properties.MajorVersion}.{version.Properties.MinorVersion}";
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Version, version2, 0, true);
+                var versionNumber = $"{version.Properties.MajorVersion}.{version.Properties.MinorVersion}";
+                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Version, versionNumber, 0, true);
                 CreateTextBox(grid, ShowVersionsViewRes.Text_Version_State, version.State, 1, false);
                 CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Last_Modified, version.LastModified.ToLongDateString(), 2, false);
                 CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Created, version.Properties.Created.ToLongDateString(), 3, false);

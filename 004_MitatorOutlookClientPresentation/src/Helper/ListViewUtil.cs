@@ -133,10 +133,10 @@ namespace Mitator.OutlookClient.Presentation.Helper
 
             // Drops the shortcut entry whose Uid equals the current context's ParentRef; only the
             // first such match is removed.
-            NuxeoRepoItem shortcutInShortcut = selectedItems.FirstOrDefault(x => x.Title == ShortCutUtil.ShortCutTitle && x.Uid == currentContext.ParentRef);
-            if (shortcutInShortcut != null)
+            NuxeoRepoItem parentShortcut = selectedItems.FirstOrDefault(x => x.Title == ShortCutUtil.ShortCutTitle && x.Uid == currentContext.ParentRef);
+            if (parentShortcut != null)
             {
-                itemsForOperation.Remove(shortcutInShortcut);
+                itemsForOperation.Remove(parentShortcut);
             }
 
             if (removeFolders)

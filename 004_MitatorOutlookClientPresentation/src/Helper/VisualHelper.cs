@@ -38,12 +38,8 @@ namespace Mitator.OutlookClient.Presentation.Helper
 
         public static SolidColorBrush GetBackgroundBrushForDarkTheme()
         {
-            Color color;
-
             // alpha, red, green, blue
-            color = Color.FromArgb(255, 56, 56, 56);
-
-            return new SolidColorBrush(color);
+            return new SolidColorBrush(Color.FromArgb(255, 56, 56, 56));
         }
 
         public static void SetStyleForPathChild(UIElement element, string style)

@@ -82,8 +82,8 @@ namespace Mitator.OutlookClient.Presentation.Interaction
                     // anchors separated by <br>.
                     if (outlookMailItem.BodyFormat != O.OlBodyFormat.olFormatHTML)
                     {
-                        var seperator = linkTextBuilder.Length > 0 ? $"{Environment.NewLine}" : null;
-                        linkTextBuilder.AppendFormat("{0}{1}", seperator, uri);
+                        var separator = linkTextBuilder.Length > 0 ? $"{Environment.NewLine}" : null;
+                        linkTextBuilder.AppendFormat("{0}{1}", separator, uri);
                     }
                     else
                     {
@@ -134,13 +134,13 @@ namespace Mitator.OutlookClient.Presentation.Interaction
             // Analyze if item is <mailItem> or <MeetingItem> or <AppointmentItem>
             O.MailItem mailItem = null;
             O.MeetingItem meetingItem = null;
-            O.AppointmentItem appoitmentItem = null;
+            O.AppointmentItem appointmentItem = null;
             var inspector = window as O.Inspector;
             if (inspector != null)
             {
                 mailItem = inspector.CurrentItem as O.MailItem;
                 meetingItem = inspector.CurrentItem as O.MeetingItem;
-                appoitmentItem = inspector.CurrentItem as O.AppointmentItem;
+                appointmentItem = inspector.CurrentItem as O.AppointmentItem;
 
                 if (mailItem != null)
                 {
@@ -150,7 +150,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
                 {
                     retVal = inspector.CurrentItem as O.MeetingItem;
                 }
-                else if (appoitmentItem != null)
+                else if (appointmentItem != null)
                 {
                     retVal = inspector.CurrentItem as O.AppointmentItem;
                 }
@@ -163,22 +163,22 @@ namespace Mitator.OutlookClient.Presentation.Interaction
             if (retVal == null && explorer != null)
             {
                 var flags = BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty;
-                var item = typeof(O._Explorer).GetProperty(ModuleConstants.ExplorerSelectionFieldName, flags);
-                if (item != null)
+                var selectionProperty = typeof(O._Explorer).GetProperty(ModuleConstants.ExplorerSelectionPropertyName, flags);
+                if (selectionProperty != null)
                 {
                     Logger.Write(LogLevel.Debug, $"{nameof(GetActiveInboxItem)} using explorer selection");
 
                     if (mailItem != null)
                     {
-                        retVal = item.GetValue(explorer, null) as O._MailItem;
+                        retVal = selectionProperty.GetValue(explorer, null) as O._MailItem;
                     }
                     else if (meetingItem != null)
                     {
-                        retVal = item.GetValue(explorer, null) as O.MeetingItem;
+                        retVal = selectionProperty.GetValue(explorer, null) as O.MeetingItem;
                     }
-                    else if (appoitmentItem != null)
+                    else if (appointmentItem != null)
                     {
-                        retVal = item.GetValue(explorer, null) as O.AppointmentItem;
+                        retVal = selectionProperty.GetValue(explorer, null) as O.AppointmentItem;
                     }
 
                     var logTextAddition = (retVal != null).ToString().ToLowerInvariant();
@@ -466,7 +466,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
             {
                 // For unknown item types, a new mail's empty Attachments collection is returned,
                 // so callers can always iterate and release it.
-                return ((O._MailItem)app.CreateItem(O.OlItemType.olMailItem) as O.MailItem).Attachments;
+                return ((O._MailItem)app.CreateItem(O.OlItemType.olMailItem)).Attachments;
             }
 
             if (mailItem != null)

@@ -20,7 +20,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
         internal const string FileGroupDescriptorDataId = "FileGroupDescriptorW";
         internal const string FileGroupDescriptorDataFormat = "FileGroupDescriptor";
 
-        internal const string ExplorerSelectionFieldName = "Selection";
+        internal const string ExplorerSelectionPropertyName = "Selection";
 
         /// <summary>
         /// Window class of Outlook's explorer and inspector windows.

@@ -19,7 +19,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
         /// Sets the suppress-behavior option to stop cookies being persisted, for this process
         /// only.
         /// </summary>
-        public static bool SupressCookiePersist()
+        public static bool SuppressCookiePersist()
             => SetOption(
                 InternetOptionSuppressBehavior,
                 InternetSuppressCookiePersist);

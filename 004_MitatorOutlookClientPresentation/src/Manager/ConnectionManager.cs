@@ -139,7 +139,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
             if (connection != null && !string.IsNullOrEmpty(connection.ErrorMessage))
             {
                 Common.Logger.Write(Common.Enum.LogLevel.Info, string.Format(Strings.Logger_Nuxeo_Connection_Status_With_Error_Message, connection.ErrorMessage));
-                return string.Format(SettingsViewRes.Connection_Status_Basic_Error, string.IsNullOrEmpty(connection.ErrorMessage) ? Strings.Deactive : connection.ErrorMessage);
+                return string.Format(SettingsViewRes.Connection_Status_Basic_Error, string.IsNullOrEmpty(connection.ErrorMessage) ? Strings.NotConnected : connection.ErrorMessage);
             }
 
             return SettingsViewRes.Connection_Status_Basic_Unknown;

@@ -85,28 +85,28 @@ namespace Mitator.OutlookClient.Presentation.Manager
 
         private static List<Tuple<string, string>> GetMessageIdsForEmlFiles(List<string> emlFiles)
         {
-            var files = new List<Tuple<string, string>>();
+            var messageIds = new List<Tuple<string, string>>();
             foreach (var emlFile in emlFiles)
             {
                 try
                 {
-                    var file = MsgReader.Mime.Message.Load(new System.IO.FileInfo(emlFile));
+                    var message = MsgReader.Mime.Message.Load(new System.IO.FileInfo(emlFile));
                     // The id is HTML-encoded so it compares equal to the encoded form used in the
                     // lookup and stored on repository items; an unreadable file is logged and left
                     // out rather than stopping the batch.
-                    files.Add(Tuple.Create(emlFile, HttpUtility.HtmlEncode(file.Id)));
+                    messageIds.Add(Tuple.Create(emlFile, HttpUtility.HtmlEncode(message.Id)));
                 }
                 catch (Exception ex)
                 {
                     Logger.Write(ex, string.Format(DocumentUploadManagerRes.FailedToLoadMessageId, emlFile));
                 }
             }
-            return files;
+            return messageIds;
         }
 
         private static List<Tuple<string, string>> GetMessageIdsForMsgFiles(List<string> msgFiles)
         {
-            var files = new List<Tuple<string, string>>();
+            var messageIds = new List<Tuple<string, string>>();
             foreach (var msgFile in msgFiles)
             {
                 try
@@ -118,7 +118,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
                             // Wrap elements are stripped before encoding so .msg ids line up with
                             // the .eml ids, which are taken as loaded; an empty id is skipped
                             // because it would match nothing.
-                            files.Add(Tuple.Create(msgFile, HttpUtility.HtmlEncode(RemoveWrapElementsFromId(message.Id))));
+                            messageIds.Add(Tuple.Create(msgFile, HttpUtility.HtmlEncode(RemoveWrapElementsFromId(message.Id))));
                         }
                     }
                 }
@@ -127,7 +127,7 @@ namespace Mitator.OutlookClient.Presentation.Manager
                     Logger.Write(ex, string.Format(DocumentUploadManagerRes.FailedToLoadMessageId, msgFile));
                 }
             }
-            return files;
+            return messageIds;
         }
 
         /// <summary>

@@ -85,14 +85,14 @@ namespace Mitator.OutlookClient.Presentation.Manager
                 if (onSuccess != null)
                 {
                     // cooldown to allow successfully completed upload
-                    Thread.Sleep(1000);
+                    Thread.Sleep(Common.Constants.GeneralConstants.IndexingWaitTimeInMilliseconds);
                     ThisAddinPresentation.Dispatcher.Invoke(onSuccess);
                 }
             }
             catch (TaskCanceledException)
             {
                 // cooldown to allow successfully completed upload
-                Thread.Sleep(1000);
+                Thread.Sleep(Common.Constants.GeneralConstants.IndexingWaitTimeInMilliseconds);
                 Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.UploadFilesDownLoad_Aborted);
                 throw;
             }
@@ -125,14 +125,14 @@ namespace Mitator.OutlookClient.Presentation.Manager
                 if (onSuccess != null)
                 {
                     // cooldown to allow successfully completed upload
-                    Thread.Sleep(1000);
+                    Thread.Sleep(Common.Constants.GeneralConstants.IndexingWaitTimeInMilliseconds);
                     ThisAddinPresentation.Dispatcher.Invoke(onSuccess);
                 }
             }
             catch (TaskCanceledException)
             {
                 // cooldown to allow successfully completed upload
-                Thread.Sleep(1000);
+                Thread.Sleep(Common.Constants.GeneralConstants.IndexingWaitTimeInMilliseconds);
                 Common.Logger.Write(Common.Enum.LogLevel.Info, Strings.UploadFilesDownLoad_Aborted);
                 throw;
             }

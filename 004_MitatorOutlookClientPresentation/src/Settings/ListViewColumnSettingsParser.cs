@@ -27,10 +27,10 @@ namespace Mitator.OutlookClient.Presentation.Settings
         /// </summary>
         public static ListViewColumnSetting GetSortedColumn()
         {
-            var listViewModel =
+            var sortedColumn =
                 RuntimeSettings.Instance.ListViewSettings.Settings.FirstOrDefault(x =>
                     x.SortOrder == SortOrder.Ascending || x.SortOrder == SortOrder.Descending);
-            return listViewModel ?? null;
+            return sortedColumn;
         }
     }
 }

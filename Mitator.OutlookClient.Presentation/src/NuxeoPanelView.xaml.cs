@@ -564,26 +564,26 @@ namespace Mitator.OutlookClient.Presentation
                         Width = isType ? width : GetColumnWidth(s)
                     };
 
-                    var column_HeaderTemplate = new FrameworkElementFactory(typeof(ListViewHeader));
+                    var headerFactory = new FrameworkElementFactory(typeof(ListViewHeader));
                     column.HeaderTemplate = new DataTemplate(typeof(ListViewColumnSetting));
                     // handledEventsToo is true, so the click still arrives if ListViewHeader marks
                     // it handled.
-                    column_HeaderTemplate.AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(OnListColumnClicked), true);
-                    column_HeaderTemplate.SetValue(ListViewHeader.IsTextVisibleProperty, !isType);
-                    column_HeaderTemplate.SetValue(ListViewHeader.TextProperty, s.HeaderName);
-                    column_HeaderTemplate.SetValue(ListViewHeader.SortOrderProperty, s.SortOrder);
+                    headerFactory.AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(OnListColumnClicked), true);
+                    headerFactory.SetValue(ListViewHeader.IsTextVisibleProperty, !isType);
+                    headerFactory.SetValue(ListViewHeader.TextProperty, s.HeaderName);
+                    headerFactory.SetValue(ListViewHeader.SortOrderProperty, s.SortOrder);
 
-                    column.HeaderTemplate.VisualTree = column_HeaderTemplate;
+                    column.HeaderTemplate.VisualTree = headerFactory;
                     // A sealed template can no longer change, so VisualTree must be assigned
                     // first.
                     column.HeaderTemplate.Seal();
 
-                    var column_CellTemplate = new FrameworkElementFactory(typeof(ListViewCellPresenter));
-                    column_CellTemplate.AddHandler(ListViewCellPresenter.ToggleRowEvent,
+                    var cellFactory = new FrameworkElementFactory(typeof(ListViewCellPresenter));
+                    cellFactory.AddHandler(ListViewCellPresenter.ToggleRowEvent,
                         new ListViewToggleRowHandler(OnToggleRow), true);
-                    column_CellTemplate.SetValue(ListViewCellPresenter.ColumnDefinitionProperty, s);
+                    cellFactory.SetValue(ListViewCellPresenter.ColumnDefinitionProperty, s);
 
-                    column.CellTemplate = new DataTemplate(typeof(NuxeoRepoItem)) {VisualTree = column_CellTemplate};
+                    column.CellTemplate = new DataTemplate(typeof(NuxeoRepoItem)) {VisualTree = cellFactory};
 
                     column.CellTemplate.Seal();
 

@@ -97,7 +97,6 @@ namespace Mitator.OutlookClient.Presentation.Controls
         {
             // Returns an empty string for unknown property names and for values that are not
             // string, DateTime or a non-empty string array.
-            string result = string.Empty;
 
             // State and Version are resolved before reflection because they are not read from
             // Properties.
@@ -116,7 +115,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
             PropertyInfo p = nuxeoRepoItem.Properties.GetType().GetProperty(propertyName);
             if (p == null)
             {
-                return result;
+                return string.Empty;
             }
 
             // String's handeled through overrides in the object model
@@ -150,7 +149,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
                 return joinedValues.ToString();
             }
 
-            return result;
+            return string.Empty;
         }
 
         /// <summary>

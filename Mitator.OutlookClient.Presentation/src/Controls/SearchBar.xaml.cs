@@ -21,7 +21,7 @@ namespace Mitator.OutlookClient.Presentation.Controls
 		/// before the user can trigger it.
 		/// </summary>
 		public event Action<List<DefaultSearchFilter>> FiltersChanged;
-		public event Action SearchResetted;
+		public event Action SearchReset;
 		public event Action<string> SearchCalled;
 		public event Action BackToSearchResultsCalled;
 
@@ -97,14 +97,14 @@ namespace Mitator.OutlookClient.Presentation.Controls
 		}
 
 		/// <summary>
-		/// The text is cleared and focus dropped before SearchResetted, so handlers see an empty
+		/// The text is cleared and focus dropped before SearchReset, so handlers see an empty
 		/// box.
 		/// </summary>
 		private void ResetSearch()
 		{
 			textboxSearchText.Text = string.Empty;
 			Keyboard.ClearFocus();
-			SearchResetted();
+			SearchReset();
 		}
 
 		/// <summary>

@@ -51,7 +51,7 @@ namespace Mitator.OutlookClient.Presentation.Dialogs
         /// Adds a label and value pair to one row. rowNumber should be below the row count passed
         /// to CreateGrid.
         /// </summary>
-        private void CreateTextBox(Grid grid, string key, string value, int rowNumber, bool bold)
+        private void CreateTextBlocks(Grid grid, string key, string value, int rowNumber, bool bold)
         {
             
             var keyBlock = new TextBlock()
@@ -149,16 +149,16 @@ namespace Mitator.OutlookClient.Presentation.Dialogs
 
                 // Shown as major.minor; for example, MajorVersion 2 and MinorVersion 3 give "2.3".
                 var versionNumber = $"{version.Properties.MajorVersion}.{version.Properties.MinorVersion}";
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Version, versionNumber, 0, true);
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_State, version.State, 1, false);
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Last_Modified, version.LastModified.ToLongDateString(), 2, false);
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Created, version.Properties.Created.ToLongDateString(), 3, false);
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_By, version.Properties.Creator, 4, false);
+                CreateTextBlocks(grid, ShowVersionsViewRes.Text_Version_Version, versionNumber, 0, true);
+                CreateTextBlocks(grid, ShowVersionsViewRes.Text_Version_State, version.State, 1, false);
+                CreateTextBlocks(grid, ShowVersionsViewRes.Text_Version_Last_Modified, version.LastModified.ToLongDateString(), 2, false);
+                CreateTextBlocks(grid, ShowVersionsViewRes.Text_Version_Created, version.Properties.Created.ToLongDateString(), 3, false);
+                CreateTextBlocks(grid, ShowVersionsViewRes.Text_Version_By, version.Properties.Creator, 4, false);
                 // Contributors are joined with a comma and a space, so two contributors read "a,
                 // b".
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Contributors, string.Join(", ",version.Properties.Contributors), 5, false);
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Title, version.Properties.Title, 6, false);
-                CreateTextBox(grid, ShowVersionsViewRes.Text_Version_Description, version.Properties.Description, 7, false);
+                CreateTextBlocks(grid, ShowVersionsViewRes.Text_Version_Contributors, string.Join(", ",version.Properties.Contributors), 5, false);
+                CreateTextBlocks(grid, ShowVersionsViewRes.Text_Version_Title, version.Properties.Title, 6, false);
+                CreateTextBlocks(grid, ShowVersionsViewRes.Text_Version_Description, version.Properties.Description, 7, false);
 
                 if(addDownloadButton)
                 {

@@ -129,7 +129,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
                 return DragDropEffects.None;
             }
 
-            return GetDragDropEffectsForItems(filePathArr.Length, dropTarget, ModuleConstants.IsFile);
+            return GetDragDropEffectsForItems(filePathArr.Length, dropTarget, ModuleConstants.FilesLogText);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
         {
             // This saves the attachments to disk just to count them, so every drag-over writes
             // files.
-            return GetDragDropEffectsForItems(InboxHelper.GetAttachmentsFromBuffer(buffer).Count, dropTarget, ModuleConstants.IsEmailAttachment);
+            return GetDragDropEffectsForItems(InboxHelper.GetAttachmentsFromBuffer(buffer).Count, dropTarget, ModuleConstants.MailAttachmentsLogText);
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace Mitator.OutlookClient.Presentation.Interaction
                 return DragDropEffects.None;
             }
 
-            return GetDragDropEffectsForItems(selectedInboxItems.Length, dropTarget, ModuleConstants.IsEmail);
+            return GetDragDropEffectsForItems(selectedInboxItems.Length, dropTarget, ModuleConstants.MailsLogText);
         }
 
         private static string GetFilenameFromInbox()

@@ -29,8 +29,8 @@ namespace Mitator.OutlookClient.Presentation.Interaction
 
         internal const string MsgExtension = ".msg";
 
-        internal const string IsFile = "files";
-        internal const string IsEmail = "mails";
-        internal const string IsEmailAttachment = "mail attachments";
+        internal const string FilesLogText = "files";
+        internal const string MailsLogText = "mails";
+        internal const string MailAttachmentsLogText = "mail attachments";
     }
 }
